@@ -1,0 +1,17 @@
+using System.Windows;
+using Stix_Studio.Classes;
+
+namespace Stix_Studio.View
+{
+    public partial class StikEditorView : Window
+    {
+        /// <summary>
+        /// Only builds the XAML-defined layout; behaviour for these controls comes from bindings,
+        /// not code here.
+        /// </summary>
+        public StikEditorView()
+        {
+            InitializeComponent();
+        }
+    }
+}
