@@ -211,7 +211,7 @@ namespace Joystix_Pro.Controller
 
             leftThumbStickX = NormalizeStickDirectionValue(leftThumbStickX, controllerInfo.LeftThumbStickXLeftPositive);
             leftThumbStickY = NormalizeStickDirectionValue(leftThumbStickY, controllerInfo.LeftThumbStickYUpPositive);
-            rightThumbStickX = NormalizeStickDirectionValue(rightThumbStickX, controllerInfo.LeftThumbStickXLeftPositive);
+            rightThumbStickX = NormalizeStickDirectionValue(rightThumbStickX, controllerInfo.RightThumbStickXLeftPositive);
             rightThumbStickY = NormalizeStickDirectionValue(rightThumbStickY, controllerInfo.RightThumbStickYUpPositive);
 
             var thumbLeft = new Vector2(leftThumbStickX, leftThumbStickY);

@@ -4,7 +4,7 @@ using System.Linq;
 using SlimDX;
 using Joystix_Pro.Enums;
 using Joystix_Pro.Interfaces;
-using Joystix_Pro.Interfaces.ControllerStateItemsEventDelegates;
+using static Joystix_Pro.Interfaces.ControllerStateItemsEventDelegates;
 
 namespace Joystix_Pro.Controller
 {

@@ -9,6 +9,11 @@ namespace Joystix_Pro.Enums
     public enum VirtualKeyCode : ushort
     {
         /// <summary>
+        ///     No key
+        /// </summary>
+        [Description("None")] None = 0,
+
+        /// <summary>
         ///     Left mouse button
         /// </summary>
         [Description("Left Mouse")] Lbutton = 0x01,

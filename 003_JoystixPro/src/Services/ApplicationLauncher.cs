@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Joystix_Pro.Annotations;
 
 namespace Joystix_Pro.Services
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using Joystix_Pro.Annotations;
 using Joystix_Pro.Interfaces;
 using Joystix_Pro_Communication;
 using Joystix_Pro_Communication.Class;

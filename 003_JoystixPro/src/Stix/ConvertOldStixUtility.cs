@@ -64,11 +64,9 @@ namespace Joystix_Pro.Stix
         }
 
         /// <summary>
-        /// The set is checked against the raw token text, so only these exact spellings count as
-        /// modifiers; a token like SHIFT_LEFT, which is how OldKeyMappings spells it, is treated as
-        /// the main key instead.
+        /// The set is checked against the raw token text, spelled as OldKeyMappings spells them.
         /// </summary>
-        private static HashSet<string> _ModifierKeys = new HashSet<string> { "LEFT_SHIFT", "RIGHT_SHIFT", "CONTROL_LEFT", "LEFT_ALT", "RIGHT_ALT", "CONTROL_RIGHT" };
+        private static HashSet<string> _ModifierKeys = new HashSet<string> { "SHIFT_LEFT", "SHIFT_RIGHT", "CONTROL_LEFT", "ALT_LEFT", "ALT_RIGHT", "CONTROL_RIGHT" };
         private class ConversionHelper
         {
             public string CommonName { get; set; }

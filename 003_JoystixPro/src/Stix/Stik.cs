@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Joystix_Pro.Annotations;
 using Joystix_Pro.Containers;
 
 

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Linq;
 using System.Text;
-using GarveVia.Containers;
-using GarveVia.Enums;
-using GarveVia.Utility;
+using Joystix_Pro.Containers;
+using Joystix_Pro.Enums;
+using Joystix_Pro.Utility;
 
-namespace GarveVia.Stix
+namespace Joystix_Pro.Stix
 {
     /// <summary>
     /// Custom class object holding controller to keyboard mappings
@@ -81,8 +81,8 @@ namespace GarveVia.Stix
                 {
                     switch (this.ModeChange)
                     {
-                        case (int)Modes.Mode_1: return Language.GetString("mainwindow_string23");
-                        case (int)Modes.Mode_2: return Language.GetString("mainwindow_string24");
+                        case (int)Modes.Second_Mode: return Language.GetString("mainwindow_string23");
+                        case (int)Modes.Third_Mode: return Language.GetString("mainwindow_string24");
 
                         default: return String.Empty;
                     }
@@ -222,8 +222,8 @@ namespace GarveVia.Stix
                 {
                     switch (this.LongModeChange)
                     {
-                        case (int)Modes.Mode_1: return "Mode - 1";
-                        case (int)Modes.Mode_2: return "Mode - 2";
+                        case (int)Modes.Second_Mode: return "Mode - 1";
+                        case (int)Modes.Third_Mode: return "Mode - 2";
 
                         default: return String.Empty;
                     }

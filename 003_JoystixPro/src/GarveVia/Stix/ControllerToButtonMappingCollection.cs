@@ -1,12 +1,12 @@
-using GarveVia.Enums;
-using GarveVia.Interfaces;
+using Joystix_Pro.Enums;
+using Joystix_Pro.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using GarveVia.Utility;
+using Joystix_Pro.Utility;
 
-namespace GarveVia.Stix
+namespace Joystix_Pro.Stix
 {
     /// <summary>
     /// Holds mappings per mode plus shared mouse, texter and long-press settings, and tracks the

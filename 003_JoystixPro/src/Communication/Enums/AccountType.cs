@@ -1,0 +1,8 @@
+namespace Joystix_Pro_Communication.Enums
+{
+    public enum AccountType
+    {
+        Trial,
+        Full
+    }
+}

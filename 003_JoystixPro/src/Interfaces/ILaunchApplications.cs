@@ -1,0 +1,7 @@
+namespace Joystix_Pro.Interfaces
+{
+    public interface ILaunchApplications
+    {
+        void Launch(string gamePath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Joystix_Pro.Interfaces
+{
+    public interface ILogger
+    {
+        void Log(string message);
+    }
+}
