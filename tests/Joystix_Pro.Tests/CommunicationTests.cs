@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Joystix_Pro.Services;
+using Joystix_Pro_Communication.Class;
+using Joystix_Pro_Communication.Enums;
+using Joystix_Pro_Communication.Services;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Joystix_Pro.Tests
+{
+    /// <summary>
+    /// Starts the replacement web server (stubs/JoystixServer) on a free loopback port and points
+    /// FullVersionWebService at it through JOYSTIX_SERVER_URL. Tests that use the server join the
+    /// "JoystixServer" collection, so the variable is set once.
+    /// </summary>
+    public class CommunicationServerFixture : IDisposable
+    {
+        public static readonly Guid KnownController = Guid.NewGuid();
+        public static readonly Guid NewController = Guid.NewGuid();
+
+        public CommunicationServerFixture()
+        {
+            DataFolder = Path.Combine(Path.GetTempPath(), "JoystixServer" + Guid.NewGuid());
+            var controllers = Path.Combine(DataFolder, "controllers");
+            Directory.CreateDirectory(Path.Combine(controllers, KnownController.ToString()));
+            Directory.CreateDirectory(Path.Combine(DataFolder, "update"));
+            File.WriteAllText(Path.Combine(controllers, KnownController + ".json"), "server");
+            File.WriteAllText(Path.Combine(controllers, KnownController.ToString(), "pad.png"), "png");
+            File.WriteAllText(Path.Combine(controllers, NewController + ".json"), "{\"Name\":\"Pad\"}");
+            File.WriteAllText(Path.Combine(DataFolder, "update", "JoystixSetup.exe"), "installer");
+            File.WriteAllText(Path.Combine(DataFolder, "master.stix"), "[]");
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            Server = new JoystixServer.Server($"http://127.0.0.1:{port}/", DataFolder, new Version(2, 0));
+            Server.Start();
+            Environment.SetEnvironmentVariable(FullVersionWebService.ServerUrlVariable, Server.Prefix);
+        }
+
+        public JoystixServer.Server Server { get; }
+
+        public string DataFolder { get; }
+
+        public void Dispose()
+        {
+            Server.Stop();
+            Directory.Delete(DataFolder, true);
+        }
+    }
+
+    [CollectionDefinition("JoystixServer")]
+    public class JoystixServerCollection : ICollectionFixture<CommunicationServerFixture>
+    {
+    }
+
+    [Collection("JoystixServer")]
+    public class CommunicationTests : IDisposable
+    {
+        private const string Password = "secret123";
+        private readonly CommunicationServerFixture _fixture;
+        private readonly FullVersionWebService _web = new FullVersionWebService();
+        private readonly AuthenticationService _auth;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "JoystixClient" + Guid.NewGuid());
+
+        public CommunicationTests(CommunicationServerFixture fixture)
+        {
+            _fixture = fixture;
+            Directory.CreateDirectory(_folder);
+            _auth = new AuthenticationService(_web) { TokenFilePath = Path.Combine(_folder, "token.txt") };
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private async Task<string> Register()
+        {
+            var email = Guid.NewGuid().ToString("N") + "@example.com";
+            var result = await _web.Register(email, Password, Password);
+            Assert.False(result.HasErrors);
+            return email;
+        }
+
+        [Fact]
+        public async Task SignInKeepsTheTokenAndLogoutClearsIt()
+        {
+            var email = await Register();
+            Assert.Null(await _web.GetLoginToken(email, "wrong-password"));
+
+            var token = await _web.GetLoginToken(email, Password);
+            Assert.Equal(AuthorizationStatus.Authorized, _auth.CheckToken(token));
+            var changes = new List<string>();
+            _auth.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+            _auth.Login(token);
+            Assert.Equal((email, AccountType.Trial, AuthorizationStatus.Authorized),
+                (_auth.CurrentUser.Email, _auth.CurrentUser.AccountType, _auth.CurrentUser.Status));
+            Assert.Equal(token, File.ReadAllText(_auth.TokenFilePath));
+
+            _auth.Logout();
+            Assert.Null(_auth.CurrentUser);
+            Assert.False(File.Exists(_auth.TokenFilePath));
+            Assert.Equal(new[] { "CurrentUser", "CurrentUser" }, changes);
+        }
+
+        [Fact]
+        public async Task RegisteringAnExistingEmailIsRefused()
+        {
+            var email = await Register();
+            var result = await _web.Register(email, Password, Password);
+            Assert.True(result.HasErrors);
+            Assert.Contains("already exists", result.Errors.Values.First().Message);
+        }
+
+        [Fact]
+        public async Task SavedTokenIsRenewedAndAForgedOneRefused()
+        {
+            var email = await Register();
+            _auth.Login(await _web.GetLoginToken(email, Password));
+
+            // As LoadingSplash does on the next start.
+            var saved = File.ReadAllText(_auth.TokenFilePath);
+            Assert.NotEqual(AuthorizationStatus.Unauthorized, _auth.CheckToken(saved));
+            _auth.Login(await _web.GetLoginToken(saved));
+            Assert.Equal(email, _auth.CurrentUser.Email);
+
+            Assert.Equal(AuthorizationStatus.Unauthorized, _auth.CheckToken("not a token"));
+            var forged = saved.Substring(0, saved.LastIndexOf('.') + 1) + "AAAA";
+            await Assert.ThrowsAsync<HttpRequestException>(() => _web.GetLoginToken(forged));
+        }
+
+        [Fact]
+        public async Task ExpiredTrialStaysExpiredUntilTheServerSaysBought()
+        {
+            var email = await Register();
+            _fixture.Server.SetTrialEnd(email, DateTime.UtcNow.AddDays(-1));
+            var token = await _web.GetLoginToken(email, Password);
+            Assert.Equal(AuthorizationStatus.Expired, _auth.CheckToken(token));
+
+            _auth.Login(token);
+            await _auth.CheckForPurchase();
+            Assert.Equal(AuthorizationStatus.Expired, _auth.CurrentUser.Status);
+
+            _fixture.Server.MarkPaid(email);
+            await _auth.CheckForPurchase();
+            Assert.Equal((AccountType.Full, AuthorizationStatus.Active),
+                (_auth.CurrentUser.AccountType, _auth.CurrentUser.Status));
+        }
+
+        [Fact]
+        public async Task UpdateIsOfferedOnlyToOlderVersions()
+        {
+            var update = await _web.IsUpdateAvailable(new Version(1, 5), 0);
+            Assert.True(update.IsUpdateAvailable);
+            Assert.Equal("installer", await new HttpClient().GetStringAsync(update.UpdateUri));
+            Assert.False((await _web.IsUpdateAvailable(new Version(2, 0), 0)).IsUpdateAvailable);
+        }
+
+        [Fact]
+        public async Task ControllerUpdaterDownloadsOnlyMissingControllers()
+        {
+            var known = Path.Combine(_folder, CommunicationServerFixture.KnownController + ".json");
+            File.WriteAllText(known, "local");
+
+            await new ControllerResourceUpdater().Update(_folder, _web);
+
+            Assert.Equal("local", File.ReadAllText(known));
+            Assert.False(Directory.Exists(Path.Combine(_folder, CommunicationServerFixture.KnownController.ToString())));
+            Assert.Equal("{\"Name\":\"Pad\"}",
+                File.ReadAllText(Path.Combine(_folder, CommunicationServerFixture.NewController + ".json")));
+        }
+    }
+
+    public class CommunicationMetricTests
+    {
+        [Fact]
+        public void GameSessionIsWrittenToTheMetricsFile()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            using (var metrics = new MetricService())
+            {
+                metrics.Initialize(path);
+                metrics.StopGameSession();
+                metrics.SaveControllerInfo("Pad", "42");
+                metrics.StartGameSession("Quake");
+                metrics.StopGameSession();
+            }
+
+            var session = JsonConvert.DeserializeObject<MetricSession>(File.ReadAllLines(path).Single());
+            File.Delete(path);
+            Assert.Equal(("Game", "Quake", "Pad"), (session.Type, session.GameName, session.ControllerName));
+            Assert.True(session.End >= session.Start);
+        }
+    }
+}

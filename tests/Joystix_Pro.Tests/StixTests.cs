@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Joystix_Pro.Containers;
+using Joystix_Pro.Enums;
+using Joystix_Pro.Services;
+using Joystix_Pro.Stix;
+using Joystix_Pro_Communication.Services;
+using Xunit;
+
+namespace Joystix_Pro.Tests
+{
+    /// <summary>
+    /// Stik files, the old format's conversion, the stik provider and file logging, in a folder of
+    /// their own.
+    /// </summary>
+    public class StixTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "JoystixStix" + Guid.NewGuid());
+        private readonly ProJsonSerializer _serializer = new ProJsonSerializer();
+
+        public StixTests()
+        {
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        private StixProvider Provider() => new StixProvider(_serializer, new DirectorySerializerService(_serializer))
+        {
+            MasterStixFilePath = Path.Combine(_folder, "master.stix"),
+            StikOverridePath = Path.Combine(_folder, "Stiks"),
+            GamePathsFilePath = Path.Combine(_folder, "User", "GamePaths.json")
+        };
+
+        [Fact]
+        public void SavedStikIsListedAndLoadedUnderItsSanitisedName()
+        {
+            var provider = Provider();
+            var stik = new Stik { StikName = "Tom's Game", GameName = "Tom's Game", ButtonMappings = new Dictionary<int, List<ControllerToButtonMapping>>() };
+            Assert.True(provider.SaveStik(stik));
+
+            var helper = new StikHelper(provider.StikOverridePath, _serializer);
+            var name = helper.GetStix().Single();
+            Assert.EndsWith("Tom`s Game", name);
+            Assert.Equal("Tom's Game", helper.GetStik(name).GameName);
+            Assert.Throws<ArgumentException>(() => new StikHelper(Path.Combine(_folder, "missing"), _serializer));
+        }
+
+        [Fact]
+        public void LoadStixLaysUserStixAndGamePathsOverTheMaster()
+        {
+            File.WriteAllText(Path.Combine(_folder, "master.stix"), _serializer.Serialize(new List<Stik>
+            {
+                new Stik { StikName = "Racer", GameName = "Master Racer" },
+                new Stik { StikName = "Shooter", GameName = "Shooter" }
+            }));
+            var provider = Provider();
+            provider.SaveStik(new Stik { StikName = "Racer", GameName = "My Racer" });
+            provider.LoadStix();
+            provider.ChangeGamePath(provider.Stix.Single(s => s.StikName == "Shooter"), @"C:\Games\shooter.exe");
+
+            var again = Provider();
+            again.LoadStix();
+            Assert.Equal(new[] { "Shooter", "My Racer" }, again.Stix.Select(s => s.GameName));
+            Assert.Equal(@"C:\Games\shooter.exe", again.Stix.Single(s => s.StikName == "Shooter").GamePath);
+
+            again.ChangeGamePath(again.Stix.Single(s => s.StikName == "Shooter"), null);
+            var cleared = Provider();
+            cleared.LoadStix();
+            Assert.Null(cleared.Stix.Single(s => s.StikName == "Shooter").GamePath);
+        }
+
+        [Fact]
+        public void OldJoystikIsConvertedWithModifiersModesAndMouseStick()
+        {
+            var oldFile = Path.Combine(_folder, "old.joystik");
+            File.WriteAllText(oldFile,
+                "<Configuration><Game name=\"Old Game\"><Profiles><Profile>" +
+                "<KeyMaps><KeyMap code=\"SHIFT_LEFT+A\" name=\"Run\"/><KeyMap code=\"SPACEBAR\" name=\"Jump\"/><KeyMap code=\"ABSOLUTE\" name=\"Mouse\"/></KeyMaps>" +
+                "<Actions><Buttons>" +
+                "<Action id=\"A\" primary=\"SPACEBAR\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
+                "<Action id=\"X\" primary=\"SHIFT_LEFT+A\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
+                "<Action id=\"LS\" primary=\"MODE_ONE\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
+                "<Action id=\"L3\" primary=\"ABSOLUTE\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
+                "</Buttons></Actions></Profile></Profiles></Game></Configuration>");
+            Directory.CreateDirectory(Path.Combine(_folder, "Stiks"));
+            var current = Environment.CurrentDirectory;
+            try
+            {
+                Environment.CurrentDirectory = _folder;
+                new ConvertOldStixUtility().ConvertToJsonStik(oldFile);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = current;
+            }
+
+            var stik = new StikHelper(Path.Combine(_folder, "Stiks"), _serializer).GetStik("Old Game");
+            var mappings = stik.ButtonMappings[0];
+            Assert.Equal(VirtualKeyCode.Space, mappings.Single(m => m.GamePadbutton == ControllerButtons.AButton).KeyItems.Single().Key);
+            var run = mappings.Single(m => m.GamePadbutton == ControllerButtons.XButton).KeyItems.Single();
+            Assert.Equal((VirtualKeyCode.VkA, VirtualKeyCode.Shift), (run.Key, run.Modifiers.Single()));
+            Assert.Equal(1, mappings.Single(m => m.GamePadbutton == ControllerButtons.LeftShoulderButton).ModeChange);
+            Assert.Equal(ThumbSticks.Left, stik.MouseThumbStick);
+        }
+
+        [Fact]
+        public void FileLoggerAppendsEachMessage()
+        {
+            var path = Path.Combine(_folder, "Logs", "log.txt");
+            var logger = new FileLogger(path);
+            logger.Log("first");
+            logger.Log("second");
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(path) && File.ReadAllText(path).Contains("second") && File.ReadAllText(path).Contains("first"), 5000));
+        }
+    }
+
+    [Collection("JoystixServer")]
+    public class StixUpdaterTests : IDisposable
+    {
+        private readonly CommunicationServerFixture _fixture;
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "JoystixUpdate" + Guid.NewGuid());
+
+        public StixUpdaterTests(CommunicationServerFixture fixture)
+        {
+            _fixture = fixture;
+            Directory.CreateDirectory(_folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public async Task NewerMasterStixIsFetchedAndAnUnchangedOneIsNot()
+        {
+            var serializer = new ProJsonSerializer();
+            File.WriteAllText(Path.Combine(_fixture.DataFolder, "master.stix"), serializer.Serialize(new List<Stik> { new Stik { StikName = "Served" } }));
+            var provider = new StixProvider(serializer, new DirectorySerializerService(serializer))
+            {
+                MasterStixFilePath = Path.Combine(_folder, "master.stix"),
+                StikOverridePath = Path.Combine(_folder, "Stiks"),
+                GamePathsFilePath = Path.Combine(_folder, "GamePaths.json")
+            };
+            var web = new FullVersionWebService();
+            var updater = new StixResourceUpdater(web, provider);
+
+            await updater.Update(provider.MasterStixFilePath, web);
+            Assert.Equal("Served", provider.Stix.Single().StikName);
+
+            File.WriteAllText(provider.MasterStixFilePath, "[]");
+            await updater.Update(provider.MasterStixFilePath, web);
+            Assert.Equal("[]", File.ReadAllText(provider.MasterStixFilePath));
+        }
+    }
+}
