@@ -1,13 +1,12 @@
 using Autofac;
-using Galtatra_Pro.Controller;
-using Galtatra_Pro.Interfaces;
-using Galtatra_Pro.Services;
-using Galtatra_Pro.Stix;
-using Galtatra_Pro.View;
-using Galtatra_Pro_Communication;
-using Galtatra_Pro_Communication.Class;
-using Galtatra_Pro_Communication.Interface;
-using Galtatra_Pro_Communication.Services;
+using Joystix_Pro.Controller;
+using Joystix_Pro.Interfaces;
+using Joystix_Pro.Services;
+using Joystix_Pro.Stix;
+using Joystix_Pro_Communication;
+using Joystix_Pro_Communication.Class;
+using Joystix_Pro_Communication.Interface;
+using Joystix_Pro_Communication.Services;
 using RaldeVex.Model;
 using RaldeVex.View;
 using EvvaTo.Bootstrap;
@@ -25,7 +24,6 @@ using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Shapes;
 
 namespace EvvaTo
 {
@@ -133,7 +131,7 @@ namespace EvvaTo
 				var metricService = Globals.Container.Resolve<IMetricService>();
 				metricService.Initialize(Path.Combine(Globals.ProgramDataPath, Constants.METRICS_FILE));
 
-				var galtatraProService = Globals.Container.Resolve<IGaltatraProService>();
+				var galtatraProService = Globals.Container.Resolve<IJoystixProService>();
 				galtatraProService.InitializeControllers(controllers, mapping);
 
 				var authService = Globals.Container.Resolve<IAuthenticationService>();
@@ -143,7 +141,7 @@ namespace EvvaTo
 				{
 					string token = File.ReadAllText(authService.TokenFilePath);
 
-					if (authService.CheckToken(token) != Galtatra_Pro_Communication.Enums.AuthorizationStatus.Unauthorized)
+					if (authService.CheckToken(token) != Joystix_Pro_Communication.Enums.AuthorizationStatus.Unauthorized)
 					{
 						try
 						{
@@ -177,7 +175,7 @@ namespace EvvaTo
 		{
 			try
 			{
-				new GaltatraMainView().Show();
+				new JoystixMainView().Show();
 			}
 			catch (Exception e)
 			{
@@ -240,7 +238,7 @@ namespace EvvaTo
 			}
 		}
 
-		public void InitializeContainer(Stik stik, Galtatra_Pro.Enums.ThumbSticks texterColorStick, Galtatra_Pro.Enums.ThumbSticks texterTextStick, int texterHeight, int texterWidth, Vector2 texterPosition, TimeSpan inactivityTimeout, ILogger logger, IWebService webService)
+		public void InitializeContainer(Stik stik, Joystix_Pro.Enums.ThumbSticks texterColorStick, Joystix_Pro.Enums.ThumbSticks texterTextStick, int texterHeight, int texterWidth, Vector2 texterPosition, TimeSpan inactivityTimeout, ILogger logger, IWebService webService)
 		{			
 			Globals.Container = new Bootstrapper().InitializeContainer(stik, texterColorStick, texterTextStick, texterHeight, texterWidth, texterPosition, inactivityTimeout, logger, webService);
 		}

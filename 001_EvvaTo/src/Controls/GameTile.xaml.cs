@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight.Command;
-using Galtatra_Pro.Stix;
+using Joystix_Pro.Stix;
 using System;
 using System.Windows;
 using System.Windows.Controls;

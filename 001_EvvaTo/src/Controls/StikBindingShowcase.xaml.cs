@@ -10,11 +10,7 @@ using Joystix_Pro;
 using Joystix_Pro.Enums;
 using Joystix_Pro.Interfaces;
 using Joystix_Pro.Stix;
-using RaldeVex.Messages;
 using RaldeVex.Model;
-using EvvaTo.Resources;
-using EvvaTo.Support;
-using EvvaTo.ViewModels;
 using Xceed.Wpf.Toolkit;
 using Path = System.IO.Path;
 
@@ -112,77 +108,77 @@ namespace EvvaTo.Controls
         {
             switch (mapping.GamePadbutton)
             {
-                case (ControllerButtons.FaceButtonBottom):
+                case (ControllerButtons.AButton):
                     bottomFaceButtonLabel.Content = mapping.FriendlyActionName;
                     // An empty or null long action gives an empty string, so no lone " + " is left
                     // beside the short label.
                     bottomFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.FaceButtonRight):
+                case (ControllerButtons.BButton):
                     rightFaceButtonLabel.Content = mapping.FriendlyActionName;
                     rightFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.FaceButtonLeft):
+                case (ControllerButtons.XButton):
                     leftFaceButtonLabel.Content = mapping.FriendlyActionName;
                     leftFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.FaceButtonTop):
+                case (ControllerButtons.YButton):
                     topFaceButtonLabel.Content = mapping.FriendlyActionName;
                     topFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.JoystickLeftUp):
+                case (ControllerButtons.LeftThumbStickUp):
                     leftStickUpLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickLeftLeft):
+                case (ControllerButtons.LeftThumbStickLeft):
                     leftStickLeftLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickLeftDown):
+                case (ControllerButtons.LeftThumbStickDown):
                     leftStickDownLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickLeftRight):
+                case (ControllerButtons.LeftThumbStickRight):
                     leftStickRightLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickRightUp):
+                case (ControllerButtons.RightThumbStickUp):
                     rightStickUpLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickRightLeft):
+                case (ControllerButtons.RightThumbStickLeft):
                     rightStickLeftLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickRightDown):
+                case (ControllerButtons.RightThumbStickDown):
                     rightStickDownLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.JoystickRightRight):
+                case (ControllerButtons.RightThumbStickRight):
                     rightStickRightLabel.Content = mapping.FriendlyActionName;
                     break;
-                case (ControllerButtons.DpadUp):
+                case (ControllerButtons.DPadUp):
                     dPadUpLabel.Content = mapping.FriendlyActionName;
                     dPadUpLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.DpadLeft):
+                case (ControllerButtons.DPadLeft):
                     dPadLeftLabel.Content = mapping.FriendlyActionName;
                     dPadLeftLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.DpadDown):
+                case (ControllerButtons.DPadDown):
                     dPadDownLabel.Content = mapping.FriendlyActionName;
                     dPadDownLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.DpadRight):
+                case (ControllerButtons.DPadRight):
                     dPadRightLabel.Content = mapping.FriendlyActionName;
                     dPadRightLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.Back):
+                case (ControllerButtons.SelButton):
                     backButtonLabel.Content = mapping.FriendlyActionName;
                     backButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.Start):
+                case (ControllerButtons.StartButton):
                     startButtonLabel.Content = mapping.FriendlyActionName;
                     startButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.LeftTrigger):
+                case (ControllerButtons.LeftTriggerButton):
                     leftTriggerLabel.Content = mapping.FriendlyActionName;
                     leftTriggerLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.RightTrigger):
+                case (ControllerButtons.RightTriggerButton):
                     rightTriggerLabel.Content = mapping.FriendlyActionName;
                     rightTriggerLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
@@ -194,11 +190,11 @@ namespace EvvaTo.Controls
                     rightShoulderButtonLabel.Content = mapping.FriendlyActionName;
                     rightShoulderButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.JoystickLeftButton):
+                case (ControllerButtons.LeftThumbButton):
                     leftStickClickLabel.Content = mapping.FriendlyActionName;
                     leftStickClickLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break;
-                case (ControllerButtons.JoystickRightButton):
+                case (ControllerButtons.RightThumbButton):
                     rightStickClickLabel.Content = mapping.FriendlyActionName;
                     rightStickClickLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : (" + " + mapping.LongFriendlyActionName);
                     break; 

@@ -2,8 +2,8 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using Galtatra_Pro_Communication.Class;
-using Galtatra_Pro_Communication.Enums;
+using Joystix_Pro_Communication.Class;
+using Joystix_Pro_Communication.Enums;
 
 namespace EvvaTo.Converters
 {

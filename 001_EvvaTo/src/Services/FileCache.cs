@@ -21,8 +21,8 @@ namespace EvvaTo.Services
         #region Constructors
 
         /// <summary>
-        /// Example: a process named "Galtatra_Pro" caches under
-        /// ApplicationData\EvvaTo\Galtatra_Pro.
+        /// Example: a process named "Joystix_Pro" caches under
+        /// ApplicationData\EvvaTo\Joystix_Pro.
         /// </summary>
         static FileCache()
         {

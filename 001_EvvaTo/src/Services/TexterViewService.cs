@@ -3,11 +3,11 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Galtatra_Pro.Enums;
-using Galtatra_Pro.Interfaces;
+using Joystix_Pro.Enums;
+using Joystix_Pro.Interfaces;
 using RaldeVex.Model;
 using RaldeVex.Service;
-using Galtatra_Pro_Communication;
+using Joystix_Pro_Communication;
 
 
 namespace EvvaTo.Services
@@ -20,18 +20,19 @@ namespace EvvaTo.Services
     {
         #region Fields
 
-        private IGaltatraProService _GaltatraProService;
+        private IJoystixProService _GaltatraProService;
 
         private WindowsTexterViewService _WindowsTexterViewService;
         private readonly IWebService _WebService;        
         private ITexterService _TexterService;
         private IntPtr _Handle;
+        private DirectXTexterService _DirectXTexterService;
         private bool _InTexterMode;
         #endregion
 
         #region Constructors
 
-        public TexterViewService(IGaltatraProService galtatraProService,
+        public TexterViewService(IJoystixProService galtatraProService,
             WindowsTexterViewService windowsTexterViewService)
         {
             _GaltatraProService = galtatraProService;
@@ -54,6 +55,7 @@ namespace EvvaTo.Services
         public void SetDirectXTexterService(IntPtr handle)
         {
             _Handle = handle;
+            _DirectXTexterService = new DirectXTexterService(handle, _GaltatraProService);
         }
 
         private bool _ControllerFound;
@@ -138,11 +140,11 @@ namespace EvvaTo.Services
         {
             switch (changedItem)
             {
-                case ControllerButtons.X:
+                case ControllerButtons.XButton:
                     _WindowsTexterViewService.MoveMode = !_WindowsTexterViewService.MoveMode;
                     _WindowsTexterViewService.ScaleMode = false;
                     break;
-                case ControllerButtons.Y:
+                case ControllerButtons.YButton:
                     _WindowsTexterViewService.ScaleMode = !_WindowsTexterViewService.ScaleMode;
                     _WindowsTexterViewService.MoveMode = false;
                     break;

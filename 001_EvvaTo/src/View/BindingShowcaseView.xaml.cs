@@ -1,9 +1,7 @@
 using Joystix_Pro.Enums;
-using Joystix_Pro.Extensions;
 using Joystix_Pro.Interfaces;
 using Joystix_Pro.Services;
 using Joystix_Pro.Stix;
-using Joystix_Pro.Stixlets;
 using RaldeVex.Model;
 using System.IO;
 using System.Threading;
@@ -100,46 +98,46 @@ namespace EvvaTo.View
             // Buttons not listed here are ignored.
             switch (mapping.GamePadbutton)
             {
-                case ControllerButtons.BottomFace:
+                case ControllerButtons.AButton:
                     bottomFaceButtonLabel.Content = mapping.FriendlyActionName;
                     // The ": " prefix is added only when a long name exists, so a missing long
                     // name leaves the long label empty and not a lone colon.
                     bottomFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.RightFace:
+                case ControllerButtons.BButton:
                     rightFaceButtonLabel.Content = mapping.FriendlyActionName;
                     rightFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.LeftFace:
+                case ControllerButtons.XButton:
                     leftFaceButtonLabel.Content = mapping.FriendlyActionName;
                     leftFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.TopFace:
+                case ControllerButtons.YButton:
                     topFaceButtonLabel.Content = mapping.FriendlyActionName;
                     topFaceButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.LeftStickUp:
+                case ControllerButtons.LeftThumbStickUp:
                     leftStickUpLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.LeftStickLeft:
+                case ControllerButtons.LeftThumbStickLeft:
                     leftStickLeftLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.LeftStickDown:
+                case ControllerButtons.LeftThumbStickDown:
                     leftStickDownLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.LeftStickRight:
+                case ControllerButtons.LeftThumbStickRight:
                     leftStickRightLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.RightStickUp:
+                case ControllerButtons.RightThumbStickUp:
                     rightStickUpLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.RightStickLeft:
+                case ControllerButtons.RightThumbStickLeft:
                     rightStickLeftLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.RightStickDown:
+                case ControllerButtons.RightThumbStickDown:
                     rightStickDownLabel.Content = mapping.FriendlyActionName;
                     break;
-                case ControllerButtons.RightStickRight:
+                case ControllerButtons.RightThumbStickRight:
                     rightStickRightLabel.Content = mapping.FriendlyActionName;
                     break;
                 case ControllerButtons.DPadUp:
@@ -158,7 +156,7 @@ namespace EvvaTo.View
                     dPadRightLabel.Content = mapping.FriendlyActionName;
                     dPadRightLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.BackButton:
+                case ControllerButtons.SelButton:
                     backButtonLabel.Content = mapping.FriendlyActionName;
                     backButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
@@ -166,11 +164,11 @@ namespace EvvaTo.View
                     startButtonLabel.Content = mapping.FriendlyActionName;
                     startButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.LeftTrigger:
+                case ControllerButtons.LeftTriggerButton:
                     leftTriggerLabel.Content = mapping.FriendlyActionName;
                     leftTriggerLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.RightTrigger:
+                case ControllerButtons.RightTriggerButton:
                     rightTriggerLabel.Content = mapping.FriendlyActionName;
                     rightTriggerLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
@@ -182,11 +180,11 @@ namespace EvvaTo.View
                     rightShoulderButtonLabel.Content = mapping.FriendlyActionName;
                     rightShoulderButtonLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.LeftStickClick:
+                case ControllerButtons.LeftThumbButton:
                     leftStickClickLabel.Content = mapping.FriendlyActionName;
                     leftStickClickLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;
-                case ControllerButtons.RightStickClick:
+                case ControllerButtons.RightThumbButton:
                     rightStickClickLabel.Content = mapping.FriendlyActionName;
                     rightStickClickLabelLong.Content = string.IsNullOrEmpty(mapping.LongFriendlyActionName) ? "" : ": " + mapping.LongFriendlyActionName;
                     break;

@@ -25,13 +25,26 @@ namespace EvvaTo.View
         }
 
         /// <summary>
-        /// A text of exactly "No Controllers Found" starts the blink timer again; any other text
+        /// A text of exactly "Please Attach Controller" starts the blink timer again; any other text
         /// leaves it as it is.
         /// </summary>
         private void txtDetecting_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            if (txtDetecting.Text == "No Controllers Found")
+            if (txtDetecting.Text == "Please Attach Controller")
                 LostController();
+        }
+
+        private void WindowClosing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            ((JoystixMainViewModel)DataContext).WindowClosing.Execute(null);
+        }
+
+        /// <summary>
+        /// Lets the view model check for a purchase made in the browser after Buy Now.
+        /// </summary>
+        private void WindowActivated(object sender, System.EventArgs e)
+        {
+            ((JoystixMainViewModel)DataContext).WindowActivated.Execute(null);
         }
 
         private void Hyperlink_RequestNavigate(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using Autofac;
-using Joystix_Pro.Annotations;
 using Joystix_Pro.Enums;
 using Joystix_Pro_Communication.Interface;
 using Joystix_Pro.Interfaces;
@@ -460,6 +459,7 @@ namespace EvvaTo.ViewModel
         public void SetParent(IntPtr handle)
         {
             _handle = handle;
+            _texterViewService.SetDirectXTexterService(handle);
         }
 
         private bool FilterStix(object o)
@@ -668,7 +668,7 @@ namespace EvvaTo.ViewModel
             _showcaseControl = new StikBindingShowcase(stik, _joystixProService);
             // Setting SelectedGame here makes the chosen Stik the active profile and saves it as
             // the last one used.
-            SelectedGame = stik.GameName;
+            SelectedGame = stik.StikName;
             SwitchControl(BodyControl.Controls);
         }
 

@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Threading;
-using Galtatra_Pro.ViewModel;
 using RaldeVex.ViewModel;
 
 namespace EvvaTo.ViewModel
@@ -14,7 +13,7 @@ namespace EvvaTo.ViewModel
     {
         #region Fields
 
-        private static GaltatraMainViewModel _GaltatraMain;
+        private static JoystixMainViewModel _JoystixMain;
 
         private static GamePathSelectionViewModel _GamePathSelectionViewModel;
 
@@ -40,8 +39,8 @@ namespace EvvaTo.ViewModel
         /// Created on first read and shared by every locator instance, since the backing field is
         /// static.
         /// </summary>
-        public GaltatraMainViewModel GaltatraMain =>
-            _GaltatraMain ?? (_GaltatraMain = new GaltatraMainViewModel());
+        public JoystixMainViewModel JoystixMain =>
+            _JoystixMain ?? (_JoystixMain = new JoystixMainViewModel());
 
         /// <summary>
         /// Caches the view model only once a stik is selected; until then each read builds a new

@@ -9,10 +9,10 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Forms;
 using GalaSoft.MvvmLight.Messaging;
-using Galtatra_Pro;
-using Galtatra_Pro.Enums;
-using Galtatra_Pro.Interfaces;
-using Galtatra_Pro.Services;
+using Joystix_Pro;
+using Joystix_Pro.Enums;
+using Joystix_Pro.Interfaces;
+using Joystix_Pro.Services;
 using RaldeVex.Properties;
 using SlimDX;
 
@@ -171,7 +171,7 @@ namespace RaldeVex.Service
         private IntPtr _Handle;
         private bool _ChangeLoop;
         private HashSet<ControllerButtons> _ButtonsDown;
-        private IGaltatraProService _GaltatraProService;
+        private IJoystixProService _GaltatraProService;
         private bool _Done;
         private Vector2 _ColorStickVector;
         private Vector2 _TextStickVector;
@@ -185,7 +185,7 @@ namespace RaldeVex.Service
         /// Setup order matters. Any existing hook is removed before hooking again. The scale is
         /// fixed up before the position because the position bounds depend on RingScale.
         /// </summary>
-        public DirectXTexterService(IntPtr parentWindowHandle, IGaltatraProService galtatraProService)
+        public DirectXTexterService(IntPtr parentWindowHandle, IJoystixProService galtatraProService)
         {
             _ButtonsDown = new HashSet<ControllerButtons>();
             _Handle = parentWindowHandle;
@@ -275,13 +275,13 @@ namespace RaldeVex.Service
 
                     switch (changedItem)
                     {
-                        case ControllerButtons.ButtonBack:
+                        case ControllerButtons.SelButton:
                             SetButtons(4096);
                             break;
-                        case ControllerButtons.ButtonA:
+                        case ControllerButtons.AButton:
                             SetButtons(4);
                             break;
-                        case ControllerButtons.ButtonX:
+                        case ControllerButtons.XButton:
                             SetButtons(8);
                             break;
                     }
@@ -290,7 +290,7 @@ namespace RaldeVex.Service
                 {
                     ChangeLoopVar = true;
                     // Back always leaves adjust mode instead of starting a loop.
-                    if (changedItem == ControllerButtons.ButtonBack)
+                    if (changedItem == ControllerButtons.SelButton)
                     {
                         SetButtons(4096);
                         ChangeLoopVar = false;
@@ -330,7 +330,7 @@ namespace RaldeVex.Service
                     {
                         switch (changedItem)
                         {
-                            case ControllerButtons.ButtonA:
+                            case ControllerButtons.AButton:
                                 if (PositionOn())
                                 {
                                     TexterX -= MovementDelta;
@@ -359,7 +359,7 @@ namespace RaldeVex.Service
                                 }
 
                                 break;
-                            case ControllerButtons.ButtonX:
+                            case ControllerButtons.XButton:
                                 if (PositionOn())
                                 {
                                     TexterX += MovementDelta;
@@ -384,14 +384,14 @@ namespace RaldeVex.Service
                                 }
 
                                 break;
-                            case ControllerButtons.ButtonY:
+                            case ControllerButtons.YButton:
                                 if (PositionOn())
                                 {
                                     TexterY -= MovementDelta;
                                 }
 
                                 break;
-                            case ControllerButtons.ButtonB:
+                            case ControllerButtons.BButton:
                                 if (PositionOn())
                                 {
                                     TexterY += MovementDelta;

@@ -37,7 +37,7 @@ namespace RaldeVex.View.Texter
             _ColorPaths = new System.Windows.Shapes.Path[8];
             _Zone0Letters = new[] { "A", "B", "C", "D", "E", "F", "G", "H" };
             _Zone1Letters = new[] { "I", "J", "K", "L", "&", "M", "N", "O" };
-            _Zone2Letters = new[] { "P", "Q", "R", "L", "T", ".", "U", "V" };
+            _Zone2Letters = new[] { "P", "Q", "R", "S", "T", ".", "U", "V" };
             _Zone3Letters = new[] { "W", "X", "Y", "Z", "#1", "#2", "#3", "0" };
             _Zone4Letters = new[] { "1", "2", "3", "4", "5", "6", "7", "8" };
             _Zone5Letters = new[] { "9", "!", "?", "$", "=", "/", "+", "-" };
