@@ -75,9 +75,11 @@ namespace Stix_Studio
                 // StikPath is reassigned here from the shared folder set in the constructor to the
                 // per-user folder, and the provider's override path is given the same value.
                 Globals.StikPath = stixProvider.StikOverridePath = Path.Combine(Globals.UserDataPath, "Stiks");
+                FixOldStix();
                 // Both file paths and the override path must be assigned before LoadStix, which
                 // reads from them.
                 stixProvider.LoadStix();
+                await CheckForUpdates();
                 // Opening the main window is marshalled onto the UI dispatcher because it creates
                 // WPF windows.
                 Globals.MainThreadDispatcher.Invoke(StartRealApplication);

@@ -51,13 +51,13 @@ namespace Stix_Studio.Class
                 Keys = StixHelper.GetDescriptionWithModifiers(value);
                 // RESERVED0 means no real key, so the label comes from the wheel direction, then
                 // the mode change, then the Texter flag, checked in that order.
-                if (value.Key == VirtualKeyCode.RESERVED0) {
+                if (value.Key == VirtualKeyCode.None) {
                     if (_KeyItem.MouseWheelMove != null)
                         switch (_KeyItem.MouseWheelMove.GetValueOrDefault()) {
-                            case MouseWheel.MouseWheelUp:
+                            case MouseWheel.Up:
                                 Keys = "MouseWheelUp";
                                 break;
-                            case MouseWheel.MouseWheelDown:
+                            case MouseWheel.Down:
                                 Keys = "MouseWheelDown";
                                 break;
                         }

@@ -9,7 +9,6 @@ using Joystix_Pro.Containers;
 using Joystix_Pro.Enums;
 using Joystix_Pro.Services;
 using Joystix_Pro.Stix;
-using RaldeVex.Containers;
 
 
 namespace Stix_Studio.Services
@@ -113,14 +112,14 @@ namespace Stix_Studio.Services
                     }
                     else if (buttonMapping.IsMouseWheel()) {
                         if (buttonMapping.MouseWheelMove.HasValue) {
-                            if (buttonMapping.MouseWheelMove.Value == MouseWheel.MouseWheelUp)
+                            if (buttonMapping.MouseWheelMove.Value == MouseWheel.Up)
                                 if (!returnList.ContainsKey("MouseWheelUp"))
                                     returnList.Add("MouseWheelUp",
                                         new ActionAndToggle {
                                             Action = buttonMapping.ActionName,
                                             Toggle = buttonMapping.IsToggle()
                                         });
-                            if (buttonMapping.MouseWheelMove.Value == MouseWheel.MouseWheelDown)
+                            if (buttonMapping.MouseWheelMove.Value == MouseWheel.Down)
                                 if (!returnList.ContainsKey("MouseWheelDown"))
                                     returnList.Add("MouseWheelDown",
                                         new ActionAndToggle {

@@ -117,15 +117,15 @@ namespace Stix_Studio.View
             var virtualKeyCode = VirtualKeyCode.None;
             if (e.ChangedButton == MouseButton.Left)
             {
-                virtualKeyCode = VirtualKeyCode.LeftButton;
+                virtualKeyCode = VirtualKeyCode.Lbutton;
             }
             if (e.ChangedButton == MouseButton.Right)
             {
-                virtualKeyCode = VirtualKeyCode.RightButton;
+                virtualKeyCode = VirtualKeyCode.Rbutton;
             }
             if (e.ChangedButton == MouseButton.Middle)
             {
-                virtualKeyCode = VirtualKeyCode.MiddleButton;
+                virtualKeyCode = VirtualKeyCode.Mbutton;
             }
 
             return virtualKeyCode;
@@ -202,11 +202,11 @@ namespace Stix_Studio.View
             CapturedKeyItem = new KeyItem();
             if (e.Delta > 0)
             {
-                (CapturedKeyItem).MouseWheelMove = MouseWheel.Up;
+                (CapturedKeyItem).MouseWheelMove = Joystix_Pro.Enums.MouseWheel.Up;
             }
             else
             {
-                (CapturedKeyItem).MouseWheelMove = MouseWheel.Down;
+                (CapturedKeyItem).MouseWheelMove = Joystix_Pro.Enums.MouseWheel.Down;
             }
 
             OnOnKeysCaptured();

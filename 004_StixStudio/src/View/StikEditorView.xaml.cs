@@ -1,5 +1,4 @@
 using System.Windows;
-using Stix_Studio.Classes;
 
 namespace Stix_Studio.View
 {

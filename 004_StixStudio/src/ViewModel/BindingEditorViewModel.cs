@@ -5,7 +5,6 @@ using GalaSoft.MvvmLight.Command;
 using Joystix_Pro.Containers;
 using Joystix_Pro.Enums;
 using Stix_Studio.Class;
-using Stix_Studio.Interfaces;
 using Stix_Studio.View;
 
 namespace Stix_Studio.ViewModel
@@ -30,11 +29,11 @@ namespace Stix_Studio.ViewModel
                 _ActionName = "Right";
                 _FriendlyKeyItem = new FriendlyKeyItem(new KeyItem
                                                        {
-                                                           Key = VirtualKeyCode.LEFT,
+                                                           Key = VirtualKeyCode.Left,
                                                            Modifiers = new System.Collections.Generic.List<VirtualKeyCode>
                                                                        {
-                                                                           VirtualKeyCode.SHIFT,
-                                                                           VirtualKeyCode.CONTROL
+                                                                           VirtualKeyCode.Shift,
+                                                                           VirtualKeyCode.Control
                                                                        }
                                                        }, true, Visibility.Visible);
                     _FriendlyKeyItem.KeyItem.ReduceMouseSpeed = 1;

@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Joystix_Pro.Containers;
 using Joystix_Pro.Interfaces;
-using Joystix_Pro.Models;
 using Joystix_Pro.Services;
 using Joystix_Pro.Stix;
 using RaldeVex.Model;
@@ -49,6 +48,7 @@ namespace Stix_Studio.ViewModel
             var stixProvider = Globals.UtilitiesContainer.Resolve<IStixProvider>();
             stixProvider.LoadStix();
             _stix.AddRange(stixProvider.Stix);
+            _StikService = new Stix_Studio.Services.StikService();
             RefreshStixListCommand();
         }
         public Visibility ShowNewStikSection
@@ -97,8 +97,18 @@ namespace Stix_Studio.ViewModel
 
         public RelayCommand RefreshStixList => _RefreshStixList ?? (_RefreshStixList = new RelayCommand(RefreshStixListCommand, false));
 
+        /// <summary>
+        /// The listing first writes an action list into each stik file that lacks one, then the
+        /// provider reloads the files.
+        /// </summary>
         public void RefreshStixListCommand()
         {
+            _StikService.GetStixAndPaths();
+            var stixProvider = Globals.UtilitiesContainer.Resolve<IStixProvider>();
+            stixProvider.LoadStix();
+            _stix.Clear();
+            _stix.AddRange(stixProvider.Stix);
+            RaisePropertyChanged(nameof(StikNames));
         }
 
         public RelayCommand EditStik => _EditStik ?? (_EditStik = new RelayCommand(EditStikCommand, false));
@@ -180,7 +190,7 @@ namespace Stix_Studio.ViewModel
                 stix.ButtonMappings = new Dictionary<int, List<ControllerToButtonMapping>> { { 0, new List<ControllerToButtonMapping>() } };
                 // A new profile starts with one empty mapping group under key 0 and a single
                 // texter action named "Type".
-                stix.ActionList = new Dictionary<string, KeyItem> { { "Type", new KeyItem { Texter = true } } };
+                stix.ActionList = new Dictionary<string, KeyItem> { { "Type,True", new KeyItem { Texter = true } } };
                 stix.WindowsTexter = true;
             }
             if (NewStikName.Contains("/"))

@@ -31,18 +31,18 @@ namespace Stix_Studio.ViewModel
         {
             if (IsInDesignMode)
             {
-                _Stik = new Stik { StikName = "4XI_(Rev_-_2013-05-01)", GamePath = @"D:\Games\Doom4Xi\Launch_DooM4Xi.exe", ActionList = new Dictionary<string, KeyItem>() , MouseSpeedX = 10, MouseSpeedY = -15, MouseThumbStick = ThumbSticks.LeftThumbStick};
-                _Stik.ActionList.Add("Fire,True", new KeyItem { Key = VirtualKeyCode.LEFT, Modifiers = new List<VirtualKeyCode> { VirtualKeyCode.SHIFT } });
-                _Stik.ActionList.Add("Fire,False", new KeyItem { Key = VirtualKeyCode.LEFT, Modifiers = new List<VirtualKeyCode>() });
+                _Stik = new Stik { StikName = "4XI_(Rev_-_2013-05-01)", GamePath = @"D:\Games\Doom4Xi\Launch_DooM4Xi.exe", ActionList = new Dictionary<string, KeyItem>() , MouseSpeedX = 10, MouseSpeedY = -15, MouseThumbStick = ThumbSticks.Left};
+                _Stik.ActionList.Add("Fire,True", new KeyItem { Key = VirtualKeyCode.Left, Modifiers = new List<VirtualKeyCode> { VirtualKeyCode.Shift } });
+                _Stik.ActionList.Add("Fire,False", new KeyItem { Key = VirtualKeyCode.Left, Modifiers = new List<VirtualKeyCode>() });
 
                 _Stik.ButtonMappings = new Dictionary<int, List<ControllerToButtonMapping>>
                 {
                     {0, new List<ControllerToButtonMapping>()},
                     {1, new List<ControllerToButtonMapping>()}
                 };
-                _Stik.ButtonMappings[0].Add(new ControllerToButtonMapping { ActionName = "Fire,True", GamePadbutton = ControllerButtons.BUTTON_LEFT_TRIGGER });
-                _Stik.ButtonMappings[1].Add(new ControllerToButtonMapping { ActionName = "Move Forward,False", GamePadbutton = ControllerButtons.BUTTON_LEFT_TRIGGER });
-                _Stik.ButtonMappings[1].Add(new ControllerToButtonMapping { ActionName = "Fire,True", GamePadbutton = ControllerButtons.BUTTON_RIGHT_TRIGGER });
+                _Stik.ButtonMappings[0].Add(new ControllerToButtonMapping { ActionName = "Fire,True", GamePadbutton = ControllerButtons.LeftTriggerButton });
+                _Stik.ButtonMappings[1].Add(new ControllerToButtonMapping { ActionName = "Move Forward,False", GamePadbutton = ControllerButtons.LeftTriggerButton });
+                _Stik.ButtonMappings[1].Add(new ControllerToButtonMapping { ActionName = "Fire,True", GamePadbutton = ControllerButtons.RightTriggerButton });
 
 
 
@@ -468,12 +468,12 @@ namespace Stix_Studio.ViewModel
         /// </summary>
         public Visibility MouseRightStick
         {
-            get { return _Stik.MouseThumbStick == ThumbSticks.RightThumbStick ? Visibility.Hidden : Visibility.Visible; }
+            get { return _Stik.MouseThumbStick == ThumbSticks.Right ? Visibility.Hidden : Visibility.Visible; }
         }
 
         public Visibility MouseLeftStick
         {
-            get { return _Stik.MouseThumbStick == ThumbSticks.LeftThumbStick ? Visibility.Hidden : Visibility.Visible; }
+            get { return _Stik.MouseThumbStick == ThumbSticks.Left ? Visibility.Hidden : Visibility.Visible; }
         }
 
 
@@ -494,7 +494,7 @@ namespace Stix_Studio.ViewModel
             FirstModeCommand();
             if (_Changed)
             {
-                if (MessageBox.Show("You have unsaved changes, are you sure you want to exit without saving?", "Leave Unsaved?", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes)
+                if (MessageBox.Show("You have unsaved changes, are you sure you want to exit without saving?", "Leave Unsaved?", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.No)
                     SaveCommand();
             }
         }
@@ -890,10 +890,10 @@ namespace Stix_Studio.ViewModel
 
         public string LeftTrigger
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_TRIGGER); }
+            get { return GetMapping(ControllerButtons.LeftTriggerButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_TRIGGER);
+                ChangeMapping(value, ControllerButtons.LeftTriggerButton);
                 RaisePropertyChanged("LeftTrigger");
 
             }
@@ -901,40 +901,40 @@ namespace Stix_Studio.ViewModel
 
         public string LeftTriggerLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_LEFT_TRIGGER); }
+            get { return GetLongMapping(ControllerButtons.LeftTriggerButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_LEFT_TRIGGER);
+                ChangeLongMapping(value, ControllerButtons.LeftTriggerButton);
                 RaisePropertyChanged("LeftTriggerLong");
 
             }
         }
         public string RightTrigger
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_TRIGGER); }
+            get { return GetMapping(ControllerButtons.RightTriggerButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_TRIGGER);
+                ChangeMapping(value, ControllerButtons.RightTriggerButton);
                 RaisePropertyChanged("RightTrigger");
 
             }
         }
         public string RightTriggerLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_RIGHT_TRIGGER); }
+            get { return GetLongMapping(ControllerButtons.RightTriggerButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_RIGHT_TRIGGER);
+                ChangeLongMapping(value, ControllerButtons.RightTriggerButton);
                 RaisePropertyChanged("RightTriggerLong");
 
             }
         }
         public string LeftShoulder
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_SHOULDER); }
+            get { return GetMapping(ControllerButtons.LeftShoulderButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_SHOULDER);
+                ChangeMapping(value, ControllerButtons.LeftShoulderButton);
                 RaisePropertyChanged("LeftShoulder");
 
             }
@@ -942,30 +942,30 @@ namespace Stix_Studio.ViewModel
 
         public string LeftShoulderLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_LEFT_SHOULDER); }
+            get { return GetLongMapping(ControllerButtons.LeftShoulderButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_LEFT_SHOULDER);
+                ChangeLongMapping(value, ControllerButtons.LeftShoulderButton);
                 RaisePropertyChanged("LeftShoulderLong");
 
             }
         }
         public string RightShoulder
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_SHOULDER); }
+            get { return GetMapping(ControllerButtons.RightShoulderButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_SHOULDER);
+                ChangeMapping(value, ControllerButtons.RightShoulderButton);
                 RaisePropertyChanged("RightShoulder");
 
             }
         }
         public string RightShoulderLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_RIGHT_SHOULDER); }
+            get { return GetLongMapping(ControllerButtons.RightShoulderButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_RIGHT_SHOULDER);
+                ChangeLongMapping(value, ControllerButtons.RightShoulderButton);
                 RaisePropertyChanged("RightShoulderLong");
 
             }
@@ -973,10 +973,10 @@ namespace Stix_Studio.ViewModel
  
         public string LeftThumbStick
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_THUMB); }
+            get { return GetMapping(ControllerButtons.LeftThumbButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_THUMB);
+                ChangeMapping(value, ControllerButtons.LeftThumbButton);
                 RaisePropertyChanged("LeftThumbStick");
 
             }
@@ -984,40 +984,40 @@ namespace Stix_Studio.ViewModel
 
         public string LeftThumbStickLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_LEFT_THUMB); }
+            get { return GetLongMapping(ControllerButtons.LeftThumbButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_LEFT_THUMB);
+                ChangeLongMapping(value, ControllerButtons.LeftThumbButton);
                 RaisePropertyChanged("LeftThumbStickLong");
 
             }
         }
         public string RightThumbStick
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_THUMB); }
+            get { return GetMapping(ControllerButtons.RightThumbButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_THUMB);
+                ChangeMapping(value, ControllerButtons.RightThumbButton);
                 RaisePropertyChanged("RightThumbStick");
 
             }
         }
         public string RightThumbStickLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_RIGHT_THUMB); }
+            get { return GetLongMapping(ControllerButtons.RightThumbButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_RIGHT_THUMB);
+                ChangeLongMapping(value, ControllerButtons.RightThumbButton);
                 RaisePropertyChanged("RightThumbStickLong");
 
             }
         }
         public string AButton
         {
-            get { return GetMapping(ControllerButtons.BUTTON_A); }
+            get { return GetMapping(ControllerButtons.AButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_A);
+                ChangeMapping(value, ControllerButtons.AButton);
                 RaisePropertyChanged("AButton");
 
             }
@@ -1025,84 +1025,84 @@ namespace Stix_Studio.ViewModel
 
         public string AButtonLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_A); }
+            get { return GetLongMapping(ControllerButtons.AButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_A);
+                ChangeLongMapping(value, ControllerButtons.AButton);
                 RaisePropertyChanged("AButtonLong");
 
             }
         }
         public string BButton
         {
-            get { return GetMapping(ControllerButtons.BUTTON_B); }
+            get { return GetMapping(ControllerButtons.BButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_B);
+                ChangeMapping(value, ControllerButtons.BButton);
                 RaisePropertyChanged("BButton");
             }
         }
         public string BButtonLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_B); }
+            get { return GetLongMapping(ControllerButtons.BButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_B);
+                ChangeLongMapping(value, ControllerButtons.BButton);
                 RaisePropertyChanged("BButtonLong");
             }
         }
         public string XButton
         {
-            get { return GetMapping(ControllerButtons.BUTTON_X); }
+            get { return GetMapping(ControllerButtons.XButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_X);
+                ChangeMapping(value, ControllerButtons.XButton);
                 RaisePropertyChanged("XButton");
             }
         }
         public string XButtonLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_X); }
+            get { return GetLongMapping(ControllerButtons.XButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_X);
+                ChangeLongMapping(value, ControllerButtons.XButton);
                 RaisePropertyChanged("XButtonLong");
             }
         }
         public string YButton
         {
-            get { return GetMapping(ControllerButtons.BUTTON_Y); }
+            get { return GetMapping(ControllerButtons.YButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_Y);
+                ChangeMapping(value, ControllerButtons.YButton);
                 RaisePropertyChanged("YButton");
             }
         }
         public string YButtonLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_Y); }
+            get { return GetLongMapping(ControllerButtons.YButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_Y);
+                ChangeLongMapping(value, ControllerButtons.YButton);
                 RaisePropertyChanged("YButtonLong");
             }
         }
         public string DpadLeft
         {
-            get { return GetMapping(ControllerButtons.BUTTON_DPAD_LEFT); }
+            get { return GetMapping(ControllerButtons.DPadLeft); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_DPAD_LEFT);
+                ChangeMapping(value, ControllerButtons.DPadLeft);
                 RaisePropertyChanged("DpadLeft");
 
             }
         }
         public string DpadLeftLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_DPAD_LEFT); }
+            get { return GetLongMapping(ControllerButtons.DPadLeft); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_DPAD_LEFT);
+                ChangeLongMapping(value, ControllerButtons.DPadLeft);
                 RaisePropertyChanged("DpadLeftLong");
 
             }
@@ -1110,10 +1110,10 @@ namespace Stix_Studio.ViewModel
 
         public string DpadUp
         {
-            get { return GetMapping(ControllerButtons.BUTTON_DPAD_UP); }
+            get { return GetMapping(ControllerButtons.DPadUp); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_DPAD_UP);
+                ChangeMapping(value, ControllerButtons.DPadUp);
                 RaisePropertyChanged("DpadUp");
 
             }
@@ -1121,163 +1121,163 @@ namespace Stix_Studio.ViewModel
 
         public string DpadUpLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_DPAD_UP); }
+            get { return GetLongMapping(ControllerButtons.DPadUp); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_DPAD_UP);
+                ChangeLongMapping(value, ControllerButtons.DPadUp);
                 RaisePropertyChanged("DpadUpLong");
 
             }
         }
         public string DpadRight
         {
-            get { return GetMapping(ControllerButtons.BUTTON_DPAD_RIGHT); }
+            get { return GetMapping(ControllerButtons.DPadRight); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_DPAD_RIGHT);
+                ChangeMapping(value, ControllerButtons.DPadRight);
                 RaisePropertyChanged("DpadRight");
 
             }
         }
         public string DpadRightLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_DPAD_RIGHT); }
+            get { return GetLongMapping(ControllerButtons.DPadRight); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_DPAD_RIGHT);
+                ChangeLongMapping(value, ControllerButtons.DPadRight);
                 RaisePropertyChanged("DpadRightLong");
 
             }
         }
         public string DpadDown
         {
-            get { return GetMapping(ControllerButtons.BUTTON_DPAD_DOWN); }
+            get { return GetMapping(ControllerButtons.DPadDown); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_DPAD_DOWN);
+                ChangeMapping(value, ControllerButtons.DPadDown);
                 RaisePropertyChanged("DpadDown");
 
             }
         }
         public string DpadDownLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_DPAD_DOWN); }
+            get { return GetLongMapping(ControllerButtons.DPadDown); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_DPAD_DOWN);
+                ChangeLongMapping(value, ControllerButtons.DPadDown);
                 RaisePropertyChanged("DpadDownLong");
 
             }
         }
         public string Back
         {
-            get { return GetMapping(ControllerButtons.BUTTON_BACK); }
+            get { return GetMapping(ControllerButtons.SelButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_BACK);
+                ChangeMapping(value, ControllerButtons.SelButton);
                 RaisePropertyChanged("Back");
 
             }
         }
         public string BackLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_BACK); }
+            get { return GetLongMapping(ControllerButtons.SelButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_BACK);
+                ChangeLongMapping(value, ControllerButtons.SelButton);
                 RaisePropertyChanged("BackLong");
 
             }
         }
         public string Start
         {
-            get { return GetMapping(ControllerButtons.BUTTON_START); }
+            get { return GetMapping(ControllerButtons.StartButton); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_START);
+                ChangeMapping(value, ControllerButtons.StartButton);
                 RaisePropertyChanged("Start");
 
             }
         }
         public string StartLong
         {
-            get { return GetLongMapping(ControllerButtons.BUTTON_START); }
+            get { return GetLongMapping(ControllerButtons.StartButton); }
             set
             {
-                ChangeLongMapping(value, ControllerButtons.BUTTON_START);
+                ChangeLongMapping(value, ControllerButtons.StartButton);
                 RaisePropertyChanged("StartLong");
 
             }
         }
         public string LeftThumbStickLeft
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_THUMB_LEFT); }
+            get { return GetMapping(ControllerButtons.LeftThumbStickLeft); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_THUMB_LEFT);
+                ChangeMapping(value, ControllerButtons.LeftThumbStickLeft);
                 RaisePropertyChanged("LeftThumbStickLeft");
             }
         }
         public string LeftThumbStickUp
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_THUMB_UP); }
+            get { return GetMapping(ControllerButtons.LeftThumbStickUp); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_THUMB_UP);
+                ChangeMapping(value, ControllerButtons.LeftThumbStickUp);
                 RaisePropertyChanged("LeftThumbStickUp");
             }
         }
         public string LeftThumbStickRight
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_THUMB_RIGHT); }
+            get { return GetMapping(ControllerButtons.LeftThumbStickRight); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_THUMB_RIGHT);
+                ChangeMapping(value, ControllerButtons.LeftThumbStickRight);
                 RaisePropertyChanged("LeftThumbStickRight");
             }
         }
         public string LeftThumbStickDown
         {
-            get { return GetMapping(ControllerButtons.BUTTON_LEFT_THUMB_DOWN); }
+            get { return GetMapping(ControllerButtons.LeftThumbStickDown); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_LEFT_THUMB_DOWN);
+                ChangeMapping(value, ControllerButtons.LeftThumbStickDown);
                 RaisePropertyChanged("LeftThumbStickDown");
             }
         }
         public string RightThumbStickLeft
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_THUMB_LEFT); }
+            get { return GetMapping(ControllerButtons.RightThumbStickLeft); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_THUMB_LEFT);
+                ChangeMapping(value, ControllerButtons.RightThumbStickLeft);
                 RaisePropertyChanged("RightThumbStickLeft");
             }
         }
         public string RightThumbStickUp
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_THUMB_UP); }
+            get { return GetMapping(ControllerButtons.RightThumbStickUp); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_THUMB_UP);
+                ChangeMapping(value, ControllerButtons.RightThumbStickUp);
                 RaisePropertyChanged("RightThumbStickUp");
             }
         }
         public string RightThumbStickRight
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_THUMB_RIGHT); }
+            get { return GetMapping(ControllerButtons.RightThumbStickRight); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_THUMB_RIGHT);
+                ChangeMapping(value, ControllerButtons.RightThumbStickRight);
                 RaisePropertyChanged("RightThumbStickRight");
             }
         }
         public string RightThumbStickDown
         {
-            get { return GetMapping(ControllerButtons.BUTTON_RIGHT_THUMB_DOWN); }
+            get { return GetMapping(ControllerButtons.RightThumbStickDown); }
             set
             {
-                ChangeMapping(value, ControllerButtons.BUTTON_RIGHT_THUMB_DOWN);
+                ChangeMapping(value, ControllerButtons.RightThumbStickDown);
                 RaisePropertyChanged("RightThumbStickDown");
             }
         }
@@ -1450,7 +1450,7 @@ namespace Stix_Studio.ViewModel
         }
 
         /// <summary>
-        /// Blanks the long half. The shared Texter flag is cleared here too.
+        /// Blanks the long half. Its LongTexter flag is cleared too.
         /// </summary>
         private void RemoveLong(ControllerToButtonMapping mapping)
         {
@@ -1458,7 +1458,7 @@ namespace Stix_Studio.ViewModel
             mapping.LongKeyItems = new List<KeyItem>();
             mapping.LongToggle = false;
             mapping.LongModeChange = null;
-            mapping.Texter = false;
+            mapping.LongTexter = false;
             mapping.LongMouseWheelMove = null;
         }
         /// <summary>
