@@ -64,24 +64,17 @@ namespace Joystix_Pro.Tests
     }
 
     [Collection("JoystixServer")]
-    public class CommunicationTests : IDisposable
+    public class CommunicationTests : TempFolderTests
     {
         private const string Password = "secret123";
         private readonly CommunicationServerFixture _fixture;
         private readonly FullVersionWebService _web = new FullVersionWebService();
         private readonly AuthenticationService _auth;
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "JoystixClient" + Guid.NewGuid());
 
         public CommunicationTests(CommunicationServerFixture fixture)
         {
             _fixture = fixture;
-            Directory.CreateDirectory(_folder);
             _auth = new AuthenticationService(_web) { TokenFilePath = Path.Combine(_folder, "token.txt") };
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
         }
 
         private async Task<string> Register()

@@ -22,20 +22,8 @@ namespace Joystix_Pro.Tests
     /// The controller app's start as its splash joins it: the containers and the controller files,
     /// without WPF.
     /// </summary>
-    public class EvvaToTests : IDisposable
+    public class EvvaToTests : TempFolderTests
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "EvvaTo" + Guid.NewGuid());
-
-        public EvvaToTests()
-        {
-            Directory.CreateDirectory(_folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
-
         [Fact]
         public void StixLoadedAtTheSplashAreWhatLaterResolvesSee()
         {

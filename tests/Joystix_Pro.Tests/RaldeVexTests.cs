@@ -11,19 +11,11 @@ namespace Joystix_Pro.Tests
     /// <summary>
     /// What of RaldeVex loads without WPF: the user's properties and the DirectX texter's settings.
     /// </summary>
-    public class RaldeVexTests : IDisposable
+    public class RaldeVexTests : TempFolderTests
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "RaldeVex" + Guid.NewGuid());
-
         public RaldeVexTests()
         {
-            Directory.CreateDirectory(_folder);
             Globals.UserDataPath = _folder;
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
         }
 
         [Fact]

@@ -16,20 +16,9 @@ namespace Joystix_Pro.Tests
     /// What of Stix Studio loads without WPF: the stik listing that builds missing action lists,
     /// and StixHelper's bindings from .dlc files. Its views and view models need WPF.
     /// </summary>
-    public class StixStudioTests : IDisposable
+    public class StixStudioTests : TempFolderTests
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "StixStudio" + Guid.NewGuid());
         private readonly ProJsonSerializer _serializer = new ProJsonSerializer();
-
-        public StixStudioTests()
-        {
-            Directory.CreateDirectory(_folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
 
         private static ControllerToButtonMapping Map(ControllerButtons button, string action, bool toggle, params KeyItem[] keys) =>
             new ControllerToButtonMapping { GamePadbutton = button, ActionName = action, Toggle = toggle, KeyItems = keys.ToList() };

@@ -17,20 +17,9 @@ namespace Joystix_Pro.Tests
     /// Stik files, the old format's conversion, the stik provider and file logging, in a folder of
     /// their own.
     /// </summary>
-    public class StixTests : IDisposable
+    public class StixTests : TempFolderTests
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "JoystixStix" + Guid.NewGuid());
         private readonly ProJsonSerializer _serializer = new ProJsonSerializer();
-
-        public StixTests()
-        {
-            Directory.CreateDirectory(_folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
-        }
 
         private StixProvider Provider() => new StixProvider(_serializer, new DirectorySerializerService(_serializer))
         {
@@ -123,20 +112,13 @@ namespace Joystix_Pro.Tests
     }
 
     [Collection("JoystixServer")]
-    public class StixUpdaterTests : IDisposable
+    public class StixUpdaterTests : TempFolderTests
     {
         private readonly CommunicationServerFixture _fixture;
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "JoystixUpdate" + Guid.NewGuid());
 
         public StixUpdaterTests(CommunicationServerFixture fixture)
         {
             _fixture = fixture;
-            Directory.CreateDirectory(_folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(_folder, true);
         }
 
         [Fact]
