@@ -51,7 +51,7 @@ namespace Joystix_Pro.Tests
         {
             var mapping = ControllerTests.Key(ControllerButtons.XButton, VirtualKeyCode.VkA);
             mapping.LongKeyItems = new List<KeyItem> { new KeyItem { Key = VirtualKeyCode.VkL } };
-            var emulation = Emulation(new Dictionary<int, List<ControllerToButtonMapping>> { { 0, new List<ControllerToButtonMapping> { mapping } } }, 100);
+            var emulation = Emulation(new Dictionary<int, List<ControllerToButtonMapping>> { { 0, new List<ControllerToButtonMapping> { mapping } } }, 300);
 
             emulation.AddKey(ControllerButtons.XButton);
             emulation.RemoveKey(ControllerButtons.XButton);
@@ -88,7 +88,8 @@ namespace Joystix_Pro.Tests
             emulation.AddKey(ControllerButtons.DPadDown);
             Assert.True(SpinWait.SpinUntil(() => { lock (_events) return _events.Count >= 3; }, 2000));
             emulation.RemoveKey(ControllerButtons.DPadDown);
-            Thread.Sleep(50);
+            // A scroll already past its cancellation check may still land once.
+            Thread.Sleep(200);
             int count;
             lock (_events) count = _events.Count;
             Thread.Sleep(100);
