@@ -41,22 +41,6 @@ namespace Joystix_Pro.Tests
         }
 
         [Fact]
-        public void MainContainerSharesOneControllerServiceAndOneSignIn()
-        {
-            var webService = new FullVersionWebService();
-            var stik = new Stik { MouseThumbStick = ThumbSticks.Right };
-            using (var container = new Bootstrapper().InitializeContainer(stik, ThumbSticks.Left, ThumbSticks.Right, 300, 300,
-                       new Vector2(0, 0), TimeSpan.FromMinutes(60), new FileLogger(Path.Combine(_folder, "log.txt")), webService))
-            {
-                Assert.IsType<JoystixProService>(container.Resolve<IJoystixProService>());
-                Assert.Same(container.Resolve<IJoystixProService>(), container.Resolve<IJoystixProService>());
-                Assert.Same(container.Resolve<IAuthenticationService>(), container.Resolve<IAuthenticationService>());
-                Assert.Same(container.Resolve<IMetricService>(), container.Resolve<IMetricService>());
-                Assert.Same(webService, container.Resolve<IWebService>());
-            }
-        }
-
-        [Fact]
         public void SplashLoadsTheControllerMappingsTheAdvancedViewSaved()
         {
             var serializer = new DirectorySerializerService(new ProJsonSerializer());

@@ -71,7 +71,7 @@ namespace EvvaTo.Services
 
         /// <summary>
         /// Does nothing unless a stik is selected and its WindowsTexter flag has a value; the
-        /// window is shown only when that value is true.
+        /// window is shown when that value is true, the in-game DirectX overlay when it is false.
         /// </summary>
         public void TexterModeChange(bool inTexterMode)
         {
@@ -90,6 +90,10 @@ namespace EvvaTo.Services
                             _WindowsTexterViewService.StartPath = TexterStartPath;
                             _WindowsTexterViewService.Show(ref _GaltatraProService);
                         }
+                        else
+                        {
+                            _DirectXTexterService.ShowRingWindow(true);
+                        }
                     }
             }
             else
@@ -101,6 +105,8 @@ namespace EvvaTo.Services
                         // Hides the window without checking for null, so it relies on a service
                         // having been injected or created earlier.
                         _WindowsTexterViewService.Hide();
+                        if (!Globals.SelectedStik.WindowsTexter.Value)
+                            _DirectXTexterService.ShowRingWindow(false);
                     }
             }
         }
@@ -186,11 +192,13 @@ namespace EvvaTo.Services
         #region Other
 
         /// <summary>
-        /// Disposes the texter window service, including one passed in through the constructor.
+        /// Disposes the texter window service, including one passed in through the constructor,
+        /// and the DirectX overlay, which unhooks it.
         /// </summary>
         public void Dispose()
         {
             _WindowsTexterViewService?.Dispose();
+            _DirectXTexterService?.Dispose();
             _TexterService = null;
         }
 

@@ -438,6 +438,9 @@ namespace EvvaTo.ViewModel
             {
                 _controllerFound = value;
                 RaisePropertyChanged("ControllerFound");
+                // The layout command asks ControllerFound again, on the UI thread: controller
+                // events arrive off it (there is no dispatcher in design mode).
+                Globals.MainThreadDispatcher?.Invoke(ViewControllerLayout.RaiseCanExecuteChanged);
                 if (value)
                 {
                     ControllerDetectingText = "Controller Detected!";

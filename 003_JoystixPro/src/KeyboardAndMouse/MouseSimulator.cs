@@ -27,9 +27,12 @@ namespace Joystix_Pro.KeyboardAndMouse.Mouse
             NativeInput.Send(NativeInput.Mouse(NativeInput.MOUSEEVENTF_WHEEL, data: -clicks * WHEEL_DELTA));
         }
 
+        /// <summary>
+        /// Positive dx moves right, positive dy up (SendInput's own dy is down-positive).
+        /// </summary>
         public static void SimulateMouseMovement(int dx, int dy)
         {
-            NativeInput.Send(NativeInput.Mouse(NativeInput.MOUSEEVENTF_MOVE, dx, dy));
+            NativeInput.Send(NativeInput.Mouse(NativeInput.MOUSEEVENTF_MOVE, dx, -dy));
         }
     }
 }
