@@ -1,13 +1,17 @@
 // Stand-in for the product's web server, which cannot be had: it serves what the program's own
 // web client (Joystix_Pro_Communication.Services.FullVersionWebService) asks for, on 127.0.0.1.
 // Controller files, the master stix file and the installer come from the data folder it is given:
-//   controllers/<guid>.json and controllers/<guid>/...  listed per controller and downloadable
+//   controllers/<guid>.json                              a controller's marker, which the updater checks for
+//   controllers/<guid>_ControllerMapping.json            its ControllerInfo, which the apps load
+//   controllers/<guid>/...                               its images and scripts (all listed under <guid>)
 //   master.stix                                          the master stix file
 //   update/<installer>                                   offered to clients older than the configured version
-//   accounts.json, signing.key                           kept by the server itself
-// Sign-in is a plain stand-in: registered accounts start as trials and tokens are signed JWTs with
-// the claims email, account_type and trial_end. The purchase check answers unpaid: only a caller
-// in the same process (a test) can mark an account paid with MarkPaid; no HTTP route does.
+//   accounts.json, signing.private.xml                   kept by the server itself
+//   signing.public.xml                                   the public key the clients check tokens with
+// Sign-in is a plain stand-in: registered accounts start as trials and tokens are JWTs signed with
+// the server's RSA key, with the claims email, account_type and trial_end. The purchase check
+// answers unpaid: an account is paid only in memory, after a caller in the same process (a test)
+// marks it with MarkPaid; no HTTP route and nothing in the data folder does.
 using System;
 using System.Collections.Generic;
 using System.IdentityModel.Tokens.Jwt;
@@ -33,7 +37,8 @@ namespace JoystixServer
         private readonly Version _latestVersion;
         private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, Account> _accounts;
-        private readonly SymmetricSecurityKey _key;
+        private readonly HashSet<string> _paid = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        private readonly RsaSecurityKey _key;
 
         public Server(string prefix, string dataFolder, Version latestVersion)
         {
@@ -47,13 +52,23 @@ namespace JoystixServer
             if (File.Exists(accountsPath))
                 JsonConvert.PopulateObject(File.ReadAllText(accountsPath), _accounts);
 
-            var keyPath = Path.Combine(dataFolder, "signing.key");
-            if (!File.Exists(keyPath))
-                File.WriteAllText(keyPath, Convert.ToBase64String(RandomBytes(32)));
-            _key = new SymmetricSecurityKey(Convert.FromBase64String(File.ReadAllText(keyPath)));
+            var keyPath = Path.Combine(dataFolder, "signing.private.xml");
+            PublicKeyPath = Path.Combine(dataFolder, "signing.public.xml");
+            var rsa = new RSACryptoServiceProvider(2048);
+            if (File.Exists(keyPath))
+                rsa.FromXmlString(File.ReadAllText(keyPath));
+            else
+                File.WriteAllText(keyPath, rsa.ToXmlString(true));
+            File.WriteAllText(PublicKeyPath, rsa.ToXmlString(false));
+            _key = new RsaSecurityKey(rsa);
         }
 
         public string Prefix { get; }
+
+        /// <summary>
+        /// The file with the public part of the signing key, for the clients' JOYSTIX_SERVER_KEY.
+        /// </summary>
+        public string PublicKeyPath { get; }
 
         public void Start()
         {
@@ -72,7 +87,10 @@ namespace JoystixServer
         /// </summary>
         public void MarkPaid(string email)
         {
-            ChangeAccount(email, a => a.AccountType = "Full");
+            lock (_accounts)
+            {
+                _paid.Add(email);
+            }
         }
 
         /// <summary>
@@ -169,8 +187,9 @@ namespace JoystixServer
             foreach (var file in Directory.GetFiles(root, "*", SearchOption.AllDirectories))
             {
                 var name = file.Substring(root.Length + 1).Replace(Path.DirectorySeparatorChar, '/');
-                // controllers/<guid>.json and everything under controllers/<guid>/ belong to <guid>.
-                if (!Guid.TryParse(Path.GetFileNameWithoutExtension(name.Split('/')[0]), out var id))
+                // controllers/<guid>.json, controllers/<guid>_ControllerMapping.json and everything
+                // under controllers/<guid>/ belong to <guid>: the first 36 characters name it.
+                if (!Guid.TryParse(new string(name.Split('/')[0].Take(36).ToArray()), out var id))
                     continue;
                 if (!listing.ContainsKey(id))
                     listing[id] = new List<object>();
@@ -214,7 +233,6 @@ namespace JoystixServer
                     {
                         Salt = Convert.ToBase64String(salt),
                         Hash = Hash(password, salt),
-                        AccountType = "Trial",
                         TrialEnd = DateTime.UtcNow.AddDays(TrialDays)
                     };
                     SaveAccounts();
@@ -269,23 +287,24 @@ namespace JoystixServer
             }
 
             Account account;
+            bool paid;
             lock (_accounts)
             {
                 account = _accounts[email];
+                paid = _paid.Contains(email);
             }
 
-            var paid = account.AccountType != "Trial";
-            Reply(response, 200, new { Token = onlyWhenPaid && !paid ? null : IssueToken(email, account) });
+            Reply(response, 200, new { Token = onlyWhenPaid && !paid ? null : IssueToken(email, account, paid) });
         }
 
-        private string IssueToken(string email, Account account)
+        private string IssueToken(string email, Account account, bool paid)
         {
-            var claims = new List<Claim> { new Claim("email", email), new Claim("account_type", account.AccountType) };
-            if (account.AccountType == "Trial")
+            var claims = new List<Claim> { new Claim("email", email), new Claim("account_type", paid ? "Full" : "Trial") };
+            if (!paid)
                 claims.Add(new Claim("trial_end", new DateTimeOffset(account.TrialEnd).ToUnixTimeSeconds().ToString(), ClaimValueTypes.Integer64));
 
             var token = new JwtSecurityToken("JoystixServer", null, claims, DateTime.UtcNow, DateTime.UtcNow.AddDays(30),
-                new SigningCredentials(_key, SecurityAlgorithms.HmacSha256));
+                new SigningCredentials(_key, SecurityAlgorithms.RsaSha256));
             return new JwtSecurityTokenHandler().WriteToken(token);
         }
 
@@ -356,7 +375,6 @@ namespace JoystixServer
         {
             public string Salt { get; set; }
             public string Hash { get; set; }
-            public string AccountType { get; set; }
             public DateTime TrialEnd { get; set; }
         }
     }

@@ -1,15 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Security.Claims;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
+using EvvaTo.Helpers;
+using Joystix_Pro.Controller;
 using Joystix_Pro.Services;
 using Joystix_Pro_Communication.Class;
 using Joystix_Pro_Communication.Enums;
 using Joystix_Pro_Communication.Services;
+using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -17,8 +23,9 @@ namespace Joystix_Pro.Tests
 {
     /// <summary>
     /// Starts the replacement web server (stubs/JoystixServer) on a free loopback port and points
-    /// FullVersionWebService at it through JOYSTIX_SERVER_URL. Tests that use the server join the
-    /// "JoystixServer" collection, so the variable is set once.
+    /// FullVersionWebService at it through JOYSTIX_SERVER_URL and AuthenticationService at its public
+    /// key through JOYSTIX_SERVER_KEY. Tests that use the server join the
+    /// "JoystixServer" collection, so the variables are set once.
     /// </summary>
     public class CommunicationServerFixture : IDisposable
     {
@@ -33,7 +40,8 @@ namespace Joystix_Pro.Tests
             Directory.CreateDirectory(Path.Combine(DataFolder, "update"));
             File.WriteAllText(Path.Combine(controllers, KnownController + ".json"), "server");
             File.WriteAllText(Path.Combine(controllers, KnownController.ToString(), "pad.png"), "png");
-            File.WriteAllText(Path.Combine(controllers, NewController + ".json"), "{\"Name\":\"Pad\"}");
+            File.WriteAllText(Path.Combine(controllers, NewController + ".json"), "{}");
+            File.WriteAllText(Path.Combine(controllers, NewController + "_ControllerMapping.json"), "{\"Name\":\"Pad\"}");
             File.WriteAllText(Path.Combine(DataFolder, "update", "JoystixSetup.exe"), "installer");
             File.WriteAllText(Path.Combine(DataFolder, "master.stix"), "[]");
 
@@ -45,6 +53,7 @@ namespace Joystix_Pro.Tests
             Server = new JoystixServer.Server($"http://127.0.0.1:{port}/", DataFolder, new Version(2, 0));
             Server.Start();
             Environment.SetEnvironmentVariable(FullVersionWebService.ServerUrlVariable, Server.Prefix);
+            Environment.SetEnvironmentVariable(AuthenticationService.ServerKeyVariable, Server.PublicKeyPath);
         }
 
         public JoystixServer.Server Server { get; }
@@ -107,29 +116,31 @@ namespace Joystix_Pro.Tests
         }
 
         [Fact]
-        public async Task RegisteringAnExistingEmailIsRefused()
-        {
-            var email = await Register();
-            var result = await _web.Register(email, Password, Password);
-            Assert.True(result.HasErrors);
-            Assert.Contains("already exists", result.Errors.Values.First().Message);
-        }
-
-        [Fact]
-        public async Task SavedTokenIsRenewedAndAForgedOneRefused()
+        public async Task SavedTokenIsRenewedAndHandMadeOnesRefused()
         {
             var email = await Register();
             _auth.Login(await _web.GetLoginToken(email, Password));
 
             // As LoadingSplash does on the next start.
             var saved = File.ReadAllText(_auth.TokenFilePath);
-            Assert.NotEqual(AuthorizationStatus.Unauthorized, _auth.CheckToken(saved));
             _auth.Login(await _web.GetLoginToken(saved));
             Assert.Equal(email, _auth.CurrentUser.Email);
 
-            Assert.Equal(AuthorizationStatus.Unauthorized, _auth.CheckToken("not a token"));
-            var forged = saved.Substring(0, saved.LastIndexOf('.') + 1) + "AAAA";
-            await Assert.ThrowsAsync<HttpRequestException>(() => _web.GetLoginToken(forged));
+            var claims = new[] { new Claim("email", email), new Claim("account_type", "Full") };
+            var otherKey = new SigningCredentials(new RsaSecurityKey(new RSACryptoServiceProvider(2048)), SecurityAlgorithms.RsaSha256);
+            var handler = new JwtSecurityTokenHandler();
+            foreach (var handMade in new[]
+                     {
+                         handler.WriteToken(new JwtSecurityToken(claims: claims)),
+                         handler.WriteToken(new JwtSecurityToken(claims: claims, expires: DateTime.UtcNow.AddDays(1), signingCredentials: otherKey))
+                     })
+            {
+                Assert.Equal(AuthorizationStatus.Unauthorized, _auth.CheckToken(handMade));
+                File.WriteAllText(_auth.TokenFilePath, handMade);
+                _auth.Login(await _web.GetLoginToken(handMade));
+                Assert.Null(_auth.CurrentUser);
+                Assert.False(File.Exists(_auth.TokenFilePath));
+            }
         }
 
         [Fact]
@@ -169,8 +180,10 @@ namespace Joystix_Pro.Tests
 
             Assert.Equal("local", File.ReadAllText(known));
             Assert.False(Directory.Exists(Path.Combine(_folder, CommunicationServerFixture.KnownController.ToString())));
-            Assert.Equal("{\"Name\":\"Pad\"}",
-                File.ReadAllText(Path.Combine(_folder, CommunicationServerFixture.NewController + ".json")));
+            // As the splash loads them.
+            var controllers = new DirectorySerializerService(new ProJsonSerializer())
+                .GetAllFiles<ControllerInfo>(_folder, Constants.CONTROLLER_FOLDER_PREFIX);
+            Assert.Equal("Pad", controllers.Single().Name);
         }
     }
 

@@ -23,7 +23,7 @@ namespace Joystix_Pro_Communication
         Task<string> GetLoginToken(string email, string password);
 
         /// <summary>
-        /// Renews a saved token; throws when the service refuses it.
+        /// Renews a saved token; null when the service refuses it.
         /// </summary>
         Task<string> GetLoginToken(string token);
 

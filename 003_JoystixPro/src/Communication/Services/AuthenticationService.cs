@@ -1,21 +1,30 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 using System.IdentityModel.Tokens.Jwt;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Joystix_Pro_Communication.Class;
 using Joystix_Pro_Communication.Enums;
 using Joystix_Pro_Communication.Interface;
+using Microsoft.IdentityModel.Tokens;
 
 namespace Joystix_Pro_Communication.Services
 {
     /// <summary>
-    /// Keeps the signed-in user. A token's claims (email, account_type, trial_end) decide its
-    /// status; the token itself is kept in TokenFilePath for the next run.
+    /// Keeps the signed-in user. A token counts only when it is signed with the service's key and
+    /// within its lifetime; its claims (email, account_type, trial_end) then decide its status. The
+    /// token itself is kept in TokenFilePath for the next run. The file with the service's public key
+    /// is read from the JOYSTIX_SERVER_KEY environment variable, then from the JoystixServerKey
+    /// appSettings key; without one no token is accepted.
     /// </summary>
     public class AuthenticationService : IAuthenticationService
     {
+        public const string ServerKeyVariable = "JOYSTIX_SERVER_KEY";
+        public const string ServerKeySetting = "JoystixServerKey";
+
         private readonly IWebService _webService;
         private AppUser _currentUser;
         private string _token;
@@ -82,12 +91,22 @@ namespace Joystix_Pro_Communication.Services
 
         private static AppUser ReadUser(string token)
         {
+            var keyPath = Environment.GetEnvironmentVariable(ServerKeyVariable) ??
+                          ConfigurationManager.AppSettings[ServerKeySetting];
+            if (keyPath == null || !File.Exists(keyPath))
+                return null;
+
             JwtSecurityToken jwt;
             try
             {
-                jwt = new JwtSecurityTokenHandler().ReadJwtToken(token);
+                var rsa = new RSACryptoServiceProvider();
+                rsa.FromXmlString(File.ReadAllText(keyPath));
+                new JwtSecurityTokenHandler().ValidateToken(token,
+                    new TokenValidationParameters { ValidateIssuer = false, ValidateAudience = false, IssuerSigningKey = new RsaSecurityKey(rsa) },
+                    out var validated);
+                jwt = (JwtSecurityToken)validated;
             }
-            catch (ArgumentException)
+            catch (Exception e) when (e is ArgumentException || e is SecurityTokenException)
             {
                 return null;
             }

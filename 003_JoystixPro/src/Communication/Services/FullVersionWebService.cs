@@ -40,17 +40,14 @@ namespace Joystix_Pro_Communication.Services
             return JsonConvert.DeserializeObject<Dictionary<Guid, IEnumerable<NameAndPath>>>(json);
         }
 
-        public async Task<string> GetLoginToken(string email, string password)
+        public Task<string> GetLoginToken(string email, string password)
         {
-            var response = await Post("api/login", new { Email = email, Password = password }).ConfigureAwait(false);
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
-                return null;
-            return await ReadToken(response).ConfigureAwait(false);
+            return SignIn("api/login", new { Email = email, Password = password });
         }
 
-        public async Task<string> GetLoginToken(string token)
+        public Task<string> GetLoginToken(string token)
         {
-            return await ReadToken(await Post("api/renew", new { Token = token }).ConfigureAwait(false)).ConfigureAwait(false);
+            return SignIn("api/renew", new { Token = token });
         }
 
         public async Task<RegistrationResult> Register(string email, string password, string confirmPassword)
@@ -97,6 +94,17 @@ namespace Joystix_Pro_Communication.Services
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
             return _client.PostAsync(route, content);
+        }
+
+        /// <summary>
+        /// The token the service hands out; null when it refuses the sign-in.
+        /// </summary>
+        private async Task<string> SignIn(string route, object body)
+        {
+            var response = await Post(route, body).ConfigureAwait(false);
+            if (response.StatusCode == HttpStatusCode.Unauthorized)
+                return null;
+            return await ReadToken(response).ConfigureAwait(false);
         }
 
         private static async Task<string> ReadToken(HttpResponseMessage response)
