@@ -131,7 +131,7 @@ namespace Stix_Studio
             {
                 try
                 {
-                    convertUtility.ConvertToJsonStik(stix);
+                    convertUtility.ConvertToJsonStik(stix, Globals.StikPath);
                     // The old file is deleted only after conversion returns without throwing; a
                     // failed file is left in place and the loop moves on.
                     File.Delete(stix);

@@ -79,19 +79,11 @@ namespace Joystix_Pro.Tests
                 "<Action id=\"LS\" primary=\"MODE_ONE\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
                 "<Action id=\"L3\" primary=\"ABSOLUTE\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
                 "</Buttons></Actions></Profile></Profiles></Game></Configuration>");
-            Directory.CreateDirectory(Path.Combine(_folder, "Stiks"));
-            var current = Environment.CurrentDirectory;
-            try
-            {
-                Environment.CurrentDirectory = _folder;
-                new ConvertOldStixUtility().ConvertToJsonStik(oldFile);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = current;
-            }
+            var provider = Provider();
+            new ConvertOldStixUtility().ConvertToJsonStik(oldFile, provider.StikOverridePath);
+            provider.LoadStix();
 
-            var stik = new StikHelper(Path.Combine(_folder, "Stiks"), _serializer).GetStik("Old Game");
+            var stik = provider.Stix.Single();
             var mappings = stik.ButtonMappings[0];
             Assert.Equal(VirtualKeyCode.Space, mappings.Single(m => m.GamePadbutton == ControllerButtons.AButton).KeyItems.Single().Key);
             var run = mappings.Single(m => m.GamePadbutton == ControllerButtons.XButton).KeyItems.Single();

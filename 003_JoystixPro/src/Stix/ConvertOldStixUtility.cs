@@ -80,7 +80,7 @@ namespace Joystix_Pro.Stix
 
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ConvertToJsonStik(string filePath)
+        public void ConvertToJsonStik(string filePath, string stikPath)
         {
             XDocument oldStik = XDocument.Load(filePath);
 
@@ -532,9 +532,9 @@ namespace Joystix_Pro.Stix
             // ChangeExtension replaces anything after the last dot. For example, a game named
             // "Foo.Bar" produces "Foo.stik".
             cleanName = Path.ChangeExtension(cleanName, "stik");
-            // The path is relative to the current working directory, and the Stiks folder has to
-            // exist already or WriteAllText throws.
-            cleanName = @".\Stiks\" + cleanName;
+            // The stik is written into the given folder, which is created when it is absent.
+            Directory.CreateDirectory(stikPath);
+            cleanName = Path.Combine(stikPath, cleanName);
 
             // An existing profile with the same name is never overwritten, and nothing tells the
             // caller that the conversion was skipped.

@@ -1337,25 +1337,10 @@ namespace Stix_Studio.ViewModel
             };
             mapping.MouseWheelMove = ActionList[actionName].KeyItem.MouseWheelMove;
             mapping.Toggle = ActionList[actionName].Toggle;
-            // The Texter flag is kept only while the action is Texter itself.
-            if (actionName != "Texter")
-            {
-                mapping.Texter = false;
-            }
-
-            // Only the mode actions set a mode switch. First_Mode stores 1 and Second_Mode stores
-            // 2, and any other action clears the value.
-            if (actionName != "First_Mode" && actionName != "Second_Mode")
-            {
-                mapping.ModeChange = null;
-            }
-                else if (actionName == "First_Mode")
-            {
-                mapping.ModeChange = 1;
-            }else if (actionName == "Second_Mode")
-            {
-                mapping.ModeChange = 2;
-            }
+            // The Texter flag and the mode switch come from the action's KeyItem, as a new
+            // mapping gets them through KeyItems, so any other action clears them.
+            mapping.Texter = ActionList[actionName].KeyItem.Texter;
+            mapping.ModeChange = ActionList[actionName].KeyItem.Mode;
 
             SetBoundActions();
             _Changed = true;
@@ -1416,19 +1401,8 @@ namespace Stix_Studio.ViewModel
             };
             mapping.LongMouseWheelMove = ActionList[actionName].KeyItem.MouseWheelMove;
             mapping.LongToggle = ActionList[actionName].Toggle;
-
-            if (actionName != "First_Mode" && actionName != "Second_Mode")
-            {
-                mapping.LongModeChange = null;
-            }
-            else if (actionName == "First_Mode")
-            {
-                mapping.LongModeChange = 1;
-            }
-            else if (actionName == "Second_Mode")
-            {
-                mapping.LongModeChange = 2;
-            }
+            mapping.LongTexter = ActionList[actionName].KeyItem.Texter;
+            mapping.LongModeChange = ActionList[actionName].KeyItem.Mode;
 
 
             SetBoundActions();
