@@ -137,7 +137,10 @@ namespace Joystix_Pro.Tests
             {
                 Assert.Equal(AuthorizationStatus.Unauthorized, _auth.CheckToken(handMade));
                 File.WriteAllText(_auth.TokenFilePath, handMade);
-                _auth.Login(await _web.GetLoginToken(handMade));
+                var renewed = await _web.GetLoginToken(handMade);
+                Assert.Null(renewed);
+                // As LoadingSplash does with it: signed out, the token file gone.
+                _auth.Login(renewed);
                 Assert.Null(_auth.CurrentUser);
                 Assert.False(File.Exists(_auth.TokenFilePath));
             }
