@@ -41,16 +41,18 @@ namespace Joystix_Pro.Services
 
         public void StopPolling()
         {
-            if (_PollingThread == null)
+            // Read once: the polling thread's own StopPolling may clear the field meanwhile.
+            var pollingThread = _PollingThread;
+            if (pollingThread == null)
             {
                 return;
             }
 
             // Abort is skipped while the thread is Running, so a running loop exits only once
             // _ControllerPolling turns false.
-            if (_PollingThread.ThreadState != System.Threading.ThreadState.Running)
+            if (pollingThread.ThreadState != System.Threading.ThreadState.Running)
             {
-                _PollingThread.Abort();
+                pollingThread.Abort();
             }
             _PollingThread = null;
         }
