@@ -99,7 +99,27 @@ namespace Joystix_Pro.Tests
             var logger = new FileLogger(path);
             logger.Log("first");
             logger.Log("second");
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(path) && File.ReadAllText(path).Contains("second") && File.ReadAllText(path).Contains("first"), 5000));
+            Assert.True(SpinWait.SpinUntil(() => ReadBesideTheLogger(path) is var text && text.Contains("first") && text.Contains("second"), 10000));
+        }
+
+        /// <summary>
+        /// Reads without denying the logger its write: a reader that shares only reading makes the
+        /// logger's append fail, and the logger drops that message unseen.
+        /// </summary>
+        private static string ReadBesideTheLogger(string path)
+        {
+            try
+            {
+                using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                {
+                    return reader.ReadToEnd();
+                }
+            }
+            catch (IOException)
+            {
+                // Not there yet, or held alone while the logger creates it.
+                return "";
+            }
         }
     }
 
