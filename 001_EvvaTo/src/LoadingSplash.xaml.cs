@@ -104,7 +104,9 @@ namespace EvvaTo
 				if (!Directory.Exists(Globals.StikPath))
 					Directory.CreateDirectory(Globals.StikPath);
 
-				await CheckForUpdates(logger);
+				// The updater started: the splash closed, so the app ends without starting.
+				if (await CheckForUpdates(logger))
+					return;
 
 				Globals.UserProperties = new LocalProperties();
 				var controllers = Globals.UtilitiesContainer.Resolve<IDirectorySerializerService>()
@@ -200,7 +202,7 @@ namespace EvvaTo
 		{
 		}
 
-		private async Task CheckForUpdates(ILogger logger)
+		private async Task<bool> CheckForUpdates(ILogger logger)
 		{
 			try
 			{
@@ -227,9 +229,11 @@ namespace EvvaTo
 					if (result.HasValue && result.Value)
 					{
 						await _WebService.DownloadAndRun(new Uri(updateAvailableResult.UpdateUri), Globals.MainThreadDispatcher);
+						Globals.MainThreadDispatcher.Invoke(new Action(this.Close));
+						return true;
 					}
-					Globals.MainThreadDispatcher.Invoke(new Action(this.Close));
 				}
+				return false;
 			}
 			catch (Exception e)
 			{

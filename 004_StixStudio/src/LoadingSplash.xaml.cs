@@ -79,7 +79,9 @@ namespace Stix_Studio
                 // Both file paths and the override path must be assigned before LoadStix, which
                 // reads from them.
                 stixProvider.LoadStix();
-                await CheckForUpdates();
+                // The updater started: the splash closed, so the app ends without starting.
+                if (await CheckForUpdates())
+                    return;
                 // Opening the main window is marshalled onto the UI dispatcher because it creates
                 // WPF windows.
                 Globals.MainThreadDispatcher.Invoke(StartRealApplication);
@@ -144,7 +146,7 @@ namespace Stix_Studio
 	    }
 
 
-	    private async Task CheckForUpdates()
+	    private async Task<bool> CheckForUpdates()
 	    {
 	        try
 	        {
@@ -183,12 +185,12 @@ namespace Stix_Studio
                     if (result != null && result.Value)
                     {
                         await _WebService.DownloadAndRun(new Uri(updateAvailable.UpdateUri), Dispatcher);
+                        // The splash closes only when the update was accepted.
+                        Close();
+                        return true;
                     }
-
-                    // The splash closes whenever an update is offered, whether or not it was
-                    // accepted.
-                    Close();
                 }
+                return false;
             }
 	        catch (Exception e)
 	        {
