@@ -8,8 +8,10 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Security.Claims;
 using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 using EvvaTo.Helpers;
+using EvvaTo.Services;
 using Joystix_Pro.Controller;
 using Joystix_Pro.Services;
 using Joystix_Pro_Communication.Class;
@@ -187,6 +189,62 @@ namespace Joystix_Pro.Tests
             var controllers = new DirectorySerializerService(new ProJsonSerializer())
                 .GetAllFiles<ControllerInfo>(_folder, Constants.CONTROLLER_FOLDER_PREFIX);
             Assert.Equal("Pad", controllers.Single().Name);
+        }
+
+        /// <summary>
+        /// Answers each request on the listener with the next chunked body, after the delay.
+        /// </summary>
+        private static Task Serve(TcpListener listener, TimeSpan delay, params string[] chunkedBodies)
+        {
+            return Task.Run(async () =>
+            {
+                foreach (var body in chunkedBodies)
+                    using (var client = await listener.AcceptTcpClientAsync())
+                    {
+                        var stream = client.GetStream();
+                        var reader = new StreamReader(stream);
+                        while (!string.IsNullOrEmpty(reader.ReadLine()))
+                        {
+                        }
+                        await Task.Delay(delay);
+                        var answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\nConnection: close\r\n\r\n" + body);
+                        stream.Write(answer, 0, answer.Length);
+                    }
+            });
+        }
+
+        [Fact]
+        public async Task FileCacheWaitsForAServerThatAnswersInASecond()
+        {
+            FileCache.AppCacheDirectory = _folder;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var serving = Serve(listener, TimeSpan.FromSeconds(1), "3\r\npng\r\n0\r\n\r\n");
+
+            var downloaded = await FileCache.HitAsync($"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/layout.png");
+            await serving;
+            listener.Stop();
+
+            Assert.Equal("png", new StreamReader(downloaded).ReadToEnd());
+            Assert.Equal("png", File.ReadAllText(Path.Combine(_folder, "layout.png")));
+        }
+
+        [Fact]
+        public async Task FileCacheCachesAFileAgainAfterADownloadBrokeOff()
+        {
+            FileCache.AppCacheDirectory = _folder;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/pad.png";
+            // The first answer closes before its chunked body ends.
+            var serving = Serve(listener, TimeSpan.Zero, "2\r\npn\r\n", "3\r\npng\r\n0\r\n\r\n");
+
+            Assert.Null(await FileCache.HitAsync(url));
+            Assert.Equal("png", new StreamReader(await FileCache.HitAsync(url)).ReadToEnd());
+            await serving;
+            listener.Stop();
+
+            Assert.Equal("png", File.ReadAllText(Path.Combine(_folder, "pad.png")));
         }
     }
 

@@ -63,8 +63,8 @@ namespace EvvaTo.Services
             }
 
             var request = System.Net.WebRequest.Create(uri);
-            // WebRequest.Timeout is in milliseconds, so this allows 30 ms.
-            request.Timeout = 30;
+            // WebRequest.Timeout is in milliseconds, so this allows 30 s.
+            request.Timeout = 30000;
             try
             {
                 var response = await request.GetResponseAsync();
@@ -108,6 +108,17 @@ namespace EvvaTo.Services
                 // Network failures yield null rather than an exception; callers must handle a null
                 // stream.
                 return null;
+            }
+            finally
+            {
+                // Still open only when the download failed part way: the partial file is dropped,
+                // so it is never read as the cached file and a later call caches the name again.
+                if (cacheStream != null && cacheStream.CanWrite)
+                {
+                    cacheStream.Dispose();
+                    File.Delete(cachePath);
+                    IsWritingFile.Remove(filename);
+                }
             }
         }
 
