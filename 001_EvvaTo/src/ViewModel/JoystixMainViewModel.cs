@@ -295,12 +295,12 @@ namespace EvvaTo.ViewModel
         {
             get { return (int)(_joystixProService.LeftDeadZone * 100); }
             // The slider works in percent and the service works in fractions. A value of 25 is
-            // stored as 0.25, and the getter turns 0.25 back into 25. A value of 0 or 1 is not
-            // divided, so 1 is stored as 1.0 and reads back as 100.
+            // stored as 0.25, and the getter turns 0.25 back into 25. A value of 0 is not
+            // divided, and 1 is stored as 0.01.
             set
             {
                 float controllerValue = value;
-                if (controllerValue > 1.0f)
+                if (controllerValue >= 1.0f)
                 {
                     controllerValue = controllerValue / 100.0f;
                 }
@@ -316,11 +316,11 @@ namespace EvvaTo.ViewModel
             get { return (int)(_joystixProService.RightDeadZone * 100); }
 
             // Same percent-to-fraction rule as LeftDeadZone: 40 is stored as 0.40, and a value of
-            // 0 or 1 is passed through unchanged.
+            // 0 is passed through unchanged.
             set
             {
                 float controllerValue = value;
-                if (controllerValue > 1.0f)
+                if (controllerValue >= 1.0f)
                 {
                     controllerValue = controllerValue / 100.0f;
                 }
@@ -438,9 +438,10 @@ namespace EvvaTo.ViewModel
             {
                 _controllerFound = value;
                 RaisePropertyChanged("ControllerFound");
-                // The layout command asks ControllerFound again, on the UI thread: controller
-                // events arrive off it (there is no dispatcher in design mode).
+                // The layout and save commands ask ControllerFound again, on the UI thread:
+                // controller events arrive off it (there is no dispatcher in design mode).
                 Globals.MainThreadDispatcher?.Invoke(ViewControllerLayout.RaiseCanExecuteChanged);
+                Globals.MainThreadDispatcher?.Invoke(SaveAdvancedView.RaiseCanExecuteChanged);
                 if (value)
                 {
                     ControllerDetectingText = "Controller Detected!";
@@ -843,7 +844,7 @@ namespace EvvaTo.ViewModel
         public RelayCommand SaveAdvancedView
         {
             get { return _saveAdvancedView ??
-                        (_saveAdvancedView = new RelayCommand(SaveAdvancedViewCommand)); }
+                        (_saveAdvancedView = new RelayCommand(SaveAdvancedViewCommand, () => ControllerFound)); }
         }
 
         public RelayCommand<BodyControl> SwitchMainControl
