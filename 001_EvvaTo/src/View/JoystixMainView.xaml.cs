@@ -65,12 +65,11 @@ namespace EvvaTo.View
         }
 
         /// <summary>
-        /// Each call creates and starts a new timer, and the previous one is not stopped. Calling
-        /// this while a timer is still running leaves two ticking, and only the newest is stopped
-        /// when a controller is found.
+        /// Each call stops the previous timer and creates and starts a new one, so only one ticks.
         /// </summary>
         public void StartFindControllerTimer()
         {
+            _TimerControllerNotFound?.Stop();
             _TimerControllerNotFound = new DispatcherTimer() { Interval = System.TimeSpan.FromSeconds(1) };
             _TimerControllerNotFound.Tick += _TimerControllerNotFound_Tick;
             _TimerControllerNotFound.Start();
