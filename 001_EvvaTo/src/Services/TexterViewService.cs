@@ -98,6 +98,8 @@ namespace EvvaTo.Services
             }
             else
             {
+                // Out of texter mode the texter window takes no more controller input.
+                WindowsTexter = false;
                 if (Globals.SelectedStik != null)
                     if (Globals.SelectedStik.WindowsTexter != null)
                     {

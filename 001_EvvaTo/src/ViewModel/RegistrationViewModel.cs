@@ -99,8 +99,8 @@ namespace EvvaTo.ViewModel
 
             if (registrationForm.AllowMarkeing)
             {
-                var httpClient = new HttpClient();
-                var request =
+                using var httpClient = new HttpClient();
+                using var request =
                     new HttpRequestMessage(HttpMethod.Post, @"https://api.marketing.example/v2/marketing_settings/email");
                 var emailEnding = Email.ToLower().Substring(Email.LastIndexOf(@"@"));
                 // Any one match sets the school flag, which is sent as the text "True" or "False".
@@ -123,7 +123,7 @@ namespace EvvaTo.ViewModel
                 // screen.
                 try
                 {
-                    await httpClient.SendAsync(request);
+                    (await httpClient.SendAsync(request)).Dispose();
                 }
                 catch
                 {
