@@ -170,6 +170,7 @@ namespace RaldeVex.Service
         private int _RightJoystick;
         private IntPtr _Handle;
         private bool _ChangeLoop;
+        private Task _ChangeLoopTask;
         private HashSet<ControllerButtons> _ButtonsDown;
         private IJoystixProService _GaltatraProService;
         private bool _Done;
@@ -247,9 +248,12 @@ namespace RaldeVex.Service
         {
             // Each release sends 0 to the overlay, clearing whatever button code was last sent.
             SetButtons(0);
-            if (_ButtonsDown.Contains(changedItem))
+            lock (_ButtonsDown)
             {
-                _ButtonsDown.Remove(changedItem);
+                if (_ButtonsDown.Contains(changedItem))
+                {
+                    _ButtonsDown.Remove(changedItem);
+                }
             }
         }
 
@@ -260,9 +264,12 @@ namespace RaldeVex.Service
         {
             try
             {
-                if (!_ButtonsDown.Contains(changedItem))
+                lock (_ButtonsDown)
                 {
-                    _ButtonsDown.Add(changedItem);
+                    if (!_ButtonsDown.Contains(changedItem))
+                    {
+                        _ButtonsDown.Add(changedItem);
+                    }
                 }
 
                 // Outside the adjust modes, presses go straight to the overlay as native button
@@ -296,11 +303,11 @@ namespace RaldeVex.Service
                         ChangeLoopVar = false;
                     }
 
-                    if (ChangeLoopVar)
+                    if (ChangeLoopVar && (_ChangeLoopTask == null || _ChangeLoopTask.IsCompleted))
                     {
-                        // A new loop task starts on every press that qualifies. Each of these
-                        // tasks watches the same flag.
-                        Task.Factory.StartNew(ChangeLoop);
+                        // A loop task starts only when none is running; a running one keeps
+                        // watching the flag and sees the buttons this press added.
+                        _ChangeLoopTask = Task.Factory.StartNew(ChangeLoop);
                     }
                 }
             }
@@ -324,8 +331,12 @@ namespace RaldeVex.Service
                 {
                     // The loop works from a copy of the set because the press and release handlers
                     // keep adding and removing buttons while it runs.
-                    ControllerButtons[] snapshot = new ControllerButtons[_ButtonsDown.Count];
-                    _ButtonsDown.CopyTo(snapshot);
+                    ControllerButtons[] snapshot;
+                    lock (_ButtonsDown)
+                    {
+                        snapshot = new ControllerButtons[_ButtonsDown.Count];
+                        _ButtonsDown.CopyTo(snapshot);
+                    }
                     foreach (ControllerButtons changedItem in snapshot)
                     {
                         switch (changedItem)
@@ -581,7 +592,10 @@ namespace RaldeVex.Service
                 _ChangeLoop = value;
                 if (value == false)
                 {
-                    _ButtonsDown.Clear();
+                    lock (_ButtonsDown)
+                    {
+                        _ButtonsDown.Clear();
+                    }
                 }
             }
         }
