@@ -139,7 +139,7 @@ namespace RaldeVex.Service
             IsHelpOn();
 
         [DllImport("texterinterface.dll", CallingConvention = CallingConvention.StdCall)]
-        public static extern bool[]
+        public static extern IntPtr
             GetAutoLockModifiers();
 
         [DllImport("texterinterface.dll", CallingConvention = CallingConvention.StdCall)]
@@ -636,8 +636,16 @@ namespace RaldeVex.Service
             SetAutoLockModifiers(modifiers);
         }
 
-        public bool[] GetAutoLockModifiersP()
-            => GetAutoLockModifiers();
+        /// <summary>
+        /// The overlay returns a pointer to its flags, kept as the 4-byte BOOLs that
+        /// SetAutoLockModifiers sends; count is the length of the array the caller set.
+        /// </summary>
+        public bool[] GetAutoLockModifiersP(int count)
+        {
+            int[] modifiers = new int[count];
+            Marshal.Copy(GetAutoLockModifiers(), modifiers, 0, count);
+            return modifiers.Select(modifier => modifier != 0).ToArray();
+        }
 
 
         public bool PositionOn()
