@@ -320,8 +320,8 @@ namespace RaldeVex.Service
 
         /// <summary>
         /// Runs on a worker thread while any position, alpha or size mode is active. It stops when
-        /// ChangeLoopVar becomes false, which happens on Back, when the overlay is hidden, or when
-        /// a press arrives outside the adjust modes.
+        /// ChangeLoopVar becomes false, which happens on Back, when the overlay is hidden, when
+        /// a press arrives outside the adjust modes, or on Dispose.
         /// </summary>
         private void ChangeLoop()
         {
@@ -843,6 +843,11 @@ namespace RaldeVex.Service
         /// </summary>
         public void Dispose()
         {
+            _GaltatraProService.TexterColorThumbStickStateChange -= GaltatraProServiceTexterColorThumbStickStateChange;
+            _GaltatraProService.TexterTextThumbStickStateChange -= GaltatraProServiceTexterTextThumbStickStateChange;
+            _GaltatraProService.TexterModeButtonPressed -= _GaltatraProService_TexterModeButtonPressed;
+            _GaltatraProService.TexterModeButtonReleased -= _GaltatraProService_TexterModeButtonReleased;
+            ChangeLoopVar = false;
             if (IsTexterHooked())
             {
                 UnhookTexter();
