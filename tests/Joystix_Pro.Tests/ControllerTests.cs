@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -113,6 +114,10 @@ namespace Joystix_Pro.Tests
             service.InitializeControllers(new[] { PadInfo() }, stik);
             Thread.Sleep(1500);
             Assert.Null(service.ControllerInfo);
+            // Each retry disposes the input object of the one before.
+            var directInput = DirectInputOf(service);
+            Assert.True(SpinWait.SpinUntil(() => DirectInputOf(service) != directInput, 10000));
+            Assert.True(directInput.Disposed);
 
             DirectInput.Attach(_pad);
             Assert.True(SpinWait.SpinUntil(() => service.ControllerInfo != null, 10000));
@@ -125,6 +130,9 @@ namespace Joystix_Pro.Tests
             DirectInput.Attach(_pad);
             Assert.True(SpinWait.SpinUntil(() => acquiredAgain, 10000));
         }
+
+        private static ComObject DirectInputOf(JoystixProService service) =>
+            (ComObject)typeof(JoystixProService).GetField("_proDirectInput", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(service);
 
         [Fact]
         public void ButtonPressAndReleaseReachTheKeyboard()
@@ -199,6 +207,70 @@ namespace Joystix_Pro.Tests
             state.UpdateState(0.25f, 0.25f);
             state.UpdateState(0.25f, 0.25f);
             Assert.True(right.Last().Position.X < 0);
+        }
+
+        /// <summary>A pad that needs polling: its Poll answers plain success, 0.</summary>
+        private class PolledJoystick : Controller.Joystick, IJoystick
+        {
+            public PolledJoystick(ProDirectInput directInput, Guid instance) : base(directInput, instance) { }
+
+            Result IJoystick.Poll() => new Result(0);
+        }
+
+        [Fact]
+        public void PadThatNeedsPollingIsRead()
+        {
+            DirectInput.Attach(_pad);
+            var items = new ControllerStateItems(ThumbSticks.Left);
+            var joystick = new PolledJoystick(new ProDirectInput(), _pad.InstanceGuid);
+            joystick.Acquire();
+            var state = ControllerState.ControllerStateFactory(joystick, PadInfo(), new PropertyReflector(), items, ThumbSticks.Left, 0.25f, 0.25f);
+
+            _pad.State.SetButton(0, true);
+            state.UpdateState(0.25f, 0.25f);
+            Assert.True(items.AButton);
+        }
+
+        /// <summary>A controller whose Poll is busy for a while, as a slow device read is.</summary>
+        private class BusyController : IProController
+        {
+            public volatile Thread PollingThread;
+            public volatile bool Unplugged;
+
+            public void Poll()
+            {
+                PollingThread = Thread.CurrentThread;
+                if (Unplugged)
+                    throw new InvalidOperationException("Unplugged");
+                var busy = Stopwatch.StartNew();
+                while (busy.ElapsedMilliseconds < 100) { }
+            }
+
+            public void BindEvents() { }
+            public void ChangeTexterMode(bool inTexterMode) { }
+            public float LeftDeadZone { get; set; }
+            public float RightDeadZone { get; set; }
+            public IControllerInfo ControllerInfo => null;
+            public event ControllerStateItemsEventDelegates.OnButtonsChange ButtonAdded { add { } remove { } }
+            public event ControllerStateItemsEventDelegates.OnButtonsChange ButtonRemoved { add { } remove { } }
+            public event ControllerStateItemsEventDelegates.OnThumbStickStateChange OnLeftThumbStickStateChange { add { } remove { } }
+            public event ControllerStateItemsEventDelegates.OnThumbStickStateChange OnRightThumbStickStateChange { add { } remove { } }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void StopPollingEndsThePollingThreadInTheMiddleOfAPoll()
+        {
+            var controller = new BusyController();
+            var polling = new PollingService(controller, new FileLogger(Path.Combine(_folder, "log.txt")));
+            polling.StartPolling(TimeSpan.FromMilliseconds(1));
+            Assert.True(SpinWait.SpinUntil(() => controller.PollingThread != null, 10000));
+
+            polling.StopPolling();
+            var ended = controller.PollingThread.Join(10000);
+            // Ends a loop that kept polling.
+            controller.Unplugged = true;
+            Assert.True(ended);
         }
 
         [Fact]

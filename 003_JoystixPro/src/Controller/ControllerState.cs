@@ -76,9 +76,9 @@ namespace Joystix_Pro.Controller
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UpdateState(float minChangeValueLeft, float minChangeValueRight)
         {
-            // Any Poll result code other than 1 throws. Because the factory calls UpdateState,
-            // creation also throws when the first poll fails.
-            if (_Joystick.Poll().Code != 1)
+            // A failing Poll result (a negative code) throws; 0 and 1 are both successes. Because
+            // the factory calls UpdateState, creation also throws when the first poll fails.
+            if (_Joystick.Poll().Code < 0)
             {
                 throw new Exception("Error polling joystick");
             }

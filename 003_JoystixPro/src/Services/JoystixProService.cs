@@ -214,6 +214,8 @@ namespace Joystix_Pro.Services
         private void SetUpService(IEnumerable<IControllerInfo> controllerInfo,
             IControllerToButtonMappingCollection controllerToButtonMappingCollection, ThumbSticks? mouseThumbstick)
         {
+            // A lost controller is released before the search for the next one.
+            _controller?.Dispose();
             _controller = null;
             if (controllerInfo != null)
                 _controllerInfo = controllerInfo;
@@ -222,11 +224,12 @@ namespace Joystix_Pro.Services
 
             _controllerToButtonMappingCollection = controllerToButtonMappingCollection;
             // Keeps building a fresh input object, state items and emulation mapping every second
-            // until a controller is found or the service is disposed. If no controller is ever
-            // present, this loop runs for the life of the service on the background task started
-            // by InitializeControllers.
+            // until a controller is found or the service is disposed; the previous input object is
+            // disposed first. If no controller is ever present, this loop runs for the life of the
+            // service on the background task started by InitializeControllers.
             while (_controller == null && !_disposed)
             {
+                _proDirectInput?.Dispose();
                 _proDirectInput = new ProDirectInput();
                 _controllerStateItems = new ControllerStateItems(controllerToButtonMappingCollection.MouseThumbStick);
                 ControllerToEmulation = new ControllerToEmulation(_controllerToButtonMappingCollection);

@@ -48,9 +48,9 @@ namespace Joystix_Pro.Services
                 return;
             }
 
-            // Abort is skipped while the thread is Running, so a running loop exits only once
-            // _ControllerPolling turns false.
-            if (pollingThread.ThreadState != System.Threading.ThreadState.Running)
+            // Abort is skipped only when the polling thread stops itself after a failed Poll, so
+            // it can still report the loss.
+            if (pollingThread != Thread.CurrentThread)
             {
                 pollingThread.Abort();
             }
