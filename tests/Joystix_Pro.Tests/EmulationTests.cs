@@ -101,6 +101,29 @@ namespace Joystix_Pro.Tests
         }
 
         [Fact]
+        public void TwoWheelTogglesHeldTogetherAreBothReleased()
+        {
+            var down = new ControllerToButtonMapping { GamePadbutton = ControllerButtons.DPadDown, MouseWheelMove = MouseWheel.Down, Toggle = true };
+            var up = new ControllerToButtonMapping { GamePadbutton = ControllerButtons.DPadUp, MouseWheelMove = MouseWheel.Up, Toggle = true };
+            var emulation = Emulation(new Dictionary<int, List<ControllerToButtonMapping>> { { 0, new List<ControllerToButtonMapping> { down, up } } });
+
+            emulation.AddKey(ControllerButtons.DPadDown);
+            emulation.AddKey(ControllerButtons.DPadUp);
+            emulation.RemoveKey(ControllerButtons.DPadDown);
+            emulation.RemoveKey(ControllerButtons.DPadUp);
+        }
+
+        [Fact]
+        public void KeyItemsWithEqualModifiersAreEqual()
+        {
+            var first = new KeyItem { Key = VirtualKeyCode.VkA, Modifiers = new List<VirtualKeyCode> { VirtualKeyCode.Shift } };
+            var second = new KeyItem { Key = VirtualKeyCode.VkA, Modifiers = new List<VirtualKeyCode> { VirtualKeyCode.Shift } };
+
+            Assert.True(first.Equals(second));
+            Assert.Contains(second, new HashSet<KeyItem> { first });
+        }
+
+        [Fact]
         public void TexterZonesTypeKeysAndShoulderHoldsShift()
         {
             var texter = new TexterService(new TexterInfo());
@@ -118,6 +141,11 @@ namespace Joystix_Pro.Tests
 
             Assert.Equal(new[] { "press VkY", "press VkE", "down Shift", "up Shift" }, _events);
             Assert.Throws<System.ArgumentException>(() => texter.ColorZoneChange(8));
+
+            // With no handler the shoulder button does nothing.
+            var unheard = new TexterService(new TexterInfo());
+            unheard.ControllerButtonPress(ControllerButtons.LeftShoulderButton);
+            unheard.ControllerButtonRelease(ControllerButtons.LeftShoulderButton);
         }
     }
 }

@@ -47,8 +47,10 @@ namespace Joystix_Pro.Containers
                 {
                     messageString.Append(modifier + ", ");
                 }
+                messageString.Length -= 2;
+                messageString.Append(")");
             }
-            messageString.Append(")" + Key);
+            messageString.Append(Key);
             return messageString.ToString();
         }
 
@@ -77,7 +79,8 @@ namespace Joystix_Pro.Containers
                 return true;
 
 
-            return Equals(other.Key, Key) && Equals(other.Modifiers, Modifiers);
+            return Equals(other.Key, Key) && (Equals(other.Modifiers, Modifiers) ||
+                other.Modifiers != null && Modifiers != null && other.Modifiers.SequenceEqual(Modifiers));
         }
 
         public override bool Equals(Object obj)
@@ -99,7 +102,7 @@ namespace Joystix_Pro.Containers
             unchecked
             {
                 // A null Modifiers list adds 0 to the hash.
-                return (Key.GetHashCode() * 397) ^ (Modifiers != null ? Modifiers.GetHashCode() : 0);
+                return (Key.GetHashCode() * 397) ^ (Modifiers != null ? Modifiers.Aggregate(0, (hash, modifier) => hash * 397 ^ (int)modifier) : 0);
             }
         }
     }

@@ -164,6 +164,10 @@ namespace Joystix_Pro.Services
 
 		void StopScrolling()
 		{
+			// Another wheel toggle's release may have stopped the scroll already.
+			if (_scrollTask == null)
+				return;
+
 			_cts.Cancel();
 			_cts.Dispose();
 			_scrollTask = null;
@@ -502,6 +506,7 @@ namespace Joystix_Pro.Services
 		public void ChangeStik(IControllerToButtonMappingCollection buttonMappings)
 		{
 			this._ControllerToButtons = buttonMappings;
+			this._TimeToLong = buttonMappings.TimeToLong;
 			// Recorded presses belong to the previous mappings, so they are cleared; toggled
 			// buttons and pending long-press timers are kept.
 			this._OldKeysAndButtons.Clear();

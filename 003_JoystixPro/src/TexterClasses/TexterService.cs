@@ -112,10 +112,10 @@ namespace Joystix_Pro.TexterClasses {
 
             if (down 
                 && key != null) {
-                KeyDown(key);
+                KeyDown?.Invoke(key);
             } else if (!down 
                 && key != null) {
-                KeyUp(key);
+                KeyUp?.Invoke(key);
             }
         }
         #endregion
@@ -178,7 +178,7 @@ namespace Joystix_Pro.TexterClasses {
             keyMap.Add(new Zone(1, 0), new KeyItem { Key = VirtualKeyCode.OemMinus });
             keyMap.Add(new Zone(1, 1), new KeyItem { Key = VirtualKeyCode.F11 });
             keyMap.Add(new Zone(1, 2), new KeyItem { Key = VirtualKeyCode.Oem6 });
-            keyMap.Add(new Zone(1, 3), new KeyItem { Key = VirtualKeyCode.End });
+            keyMap.Add(new Zone(1, 3), new KeyItem { Key = VirtualKeyCode.Home });
             keyMap.Add(new Zone(1, 4), new KeyItem { Key = VirtualKeyCode.Oem1 });
             keyMap.Add(new Zone(1, 5), new KeyItem { Key = VirtualKeyCode.Oem5 });
             keyMap.Add(new Zone(1, 6), new KeyItem { Key = VirtualKeyCode.Oem4 });
