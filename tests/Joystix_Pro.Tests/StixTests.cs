@@ -75,6 +75,7 @@ namespace Joystix_Pro.Tests
                 "<KeyMaps><KeyMap code=\"SHIFT_LEFT+A\" name=\"Run\"/><KeyMap code=\"SPACEBAR\" name=\"Jump\"/><KeyMap code=\"ABSOLUTE\" name=\"Mouse\"/></KeyMaps>" +
                 "<Actions><Buttons>" +
                 "<Action id=\"A\" primary=\"SPACEBAR\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
+                "<Action id=\"B\" primary=\"NO_ACTION\" secondary=\"SPACEBAR\" tertiary=\"NO_ACTION\"/>" +
                 "<Action id=\"X\" primary=\"SHIFT_LEFT+A\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
                 "<Action id=\"LS\" primary=\"MODE_ONE\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
                 "<Action id=\"L3\" primary=\"ABSOLUTE\" secondary=\"NO_ACTION\" tertiary=\"NO_ACTION\"/>" +
@@ -90,6 +91,7 @@ namespace Joystix_Pro.Tests
             Assert.Equal((VirtualKeyCode.VkA, VirtualKeyCode.Shift), (run.Key, run.Modifiers.Single()));
             Assert.Equal(1, mappings.Single(m => m.GamePadbutton == ControllerButtons.LeftShoulderButton).ModeChange);
             Assert.Equal(ThumbSticks.Left, stik.MouseThumbStick);
+            Assert.Equal(VirtualKeyCode.Space, stik.ButtonMappings[1].Single(m => m.GamePadbutton == ControllerButtons.BButton).KeyItems.Single().Key);
         }
 
         [Fact]
@@ -97,6 +99,8 @@ namespace Joystix_Pro.Tests
         {
             var path = Path.Combine(_folder, "Logs", "log.txt");
             var logger = new FileLogger(path);
+            // A bare name, with no folder part, is a log file in the working directory.
+            new FileLogger("log" + Guid.NewGuid() + ".txt");
             logger.Log("first");
             logger.Log("second");
             Assert.True(SpinWait.SpinUntil(() => ReadBesideTheLogger(path) is var text && text.Contains("first") && text.Contains("second"), 10000));

@@ -54,7 +54,8 @@ namespace Joystix_Pro.Services
                 var serializedText = _Serializer.Serialize(item);
 
                 var filePath = Path.GetDirectoryName(fullFilePath);
-                if (!Directory.Exists(filePath))
+                // A bare file name has no directory part and is saved in the working directory.
+                if (!string.IsNullOrEmpty(filePath) && !Directory.Exists(filePath))
                 {
                     Directory.CreateDirectory(filePath);
                 }
@@ -108,7 +109,8 @@ namespace Joystix_Pro.Services
             if (!File.Exists(_Path))
             {
                 var directory = Path.GetDirectoryName(_Path);
-                if (!Directory.Exists(directory))
+                // A bare file name has no directory part and is written in the working directory.
+                if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                 {
                     Directory.CreateDirectory(directory);
                 }

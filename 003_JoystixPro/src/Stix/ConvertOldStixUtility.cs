@@ -151,11 +151,10 @@ namespace Joystix_Pro.Stix
                     // carries that same code.
                     if (conversionHelpers.Where(ch => ch.Key == primary).FirstOrDefault() != null)
                     {
-                        // When the same key is bound in more than one action, the last action
-                        // processed wins the Button, and the helper keeps every slot it was set
-                        // for.
-                        conversionHelpers.Where(ch => ch.Key == primary).FirstOrDefault().Button = button;
-                        conversionHelpers.Where(ch => ch.Key == primary).FirstOrDefault().Primary = primary;
+                        // Each binding gets a helper of its own with the KeyMap's key and name, so
+                        // a key bound in several actions or slots keeps each binding's Button.
+                        var keyMap = conversionHelpers.Where(ch => ch.Key == primary).FirstOrDefault();
+                        conversionHelpers.Add(new ConversionHelper { Key = keyMap.Key, CommonName = keyMap.CommonName, Button = button, Primary = primary });
                     }
                 }
 
@@ -173,8 +172,8 @@ namespace Joystix_Pro.Stix
 
                     if (conversionHelpers.Where(ch => ch.Key == secondary).FirstOrDefault() != null)
                     {
-                        conversionHelpers.Where(ch => ch.Key == secondary).FirstOrDefault().Button = button;
-                        conversionHelpers.Where(ch => ch.Key == secondary).FirstOrDefault().Secondary = secondary;
+                        var keyMap = conversionHelpers.Where(ch => ch.Key == secondary).FirstOrDefault();
+                        conversionHelpers.Add(new ConversionHelper { Key = keyMap.Key, CommonName = keyMap.CommonName, Button = button, Secondary = secondary });
                     }
                 }
 
@@ -192,8 +191,8 @@ namespace Joystix_Pro.Stix
 
                     if (conversionHelpers.Where(ch => ch.Key == tertiary).FirstOrDefault() != null)
                     {
-                        conversionHelpers.Where(ch => ch.Key == tertiary).FirstOrDefault().Button = button;
-                        conversionHelpers.Where(ch => ch.Key == tertiary).FirstOrDefault().Tertiary = tertiary;
+                        var keyMap = conversionHelpers.Where(ch => ch.Key == tertiary).FirstOrDefault();
+                        conversionHelpers.Add(new ConversionHelper { Key = keyMap.Key, CommonName = keyMap.CommonName, Button = button, Tertiary = tertiary });
                     }
                 }
             }
@@ -518,20 +517,18 @@ namespace Joystix_Pro.Stix
             var jsonFile = jsonSerializer.Serialize(stik);
             var cleanName = stik.GameName;
 
-            // Each pass removes only the first occurrence of that character, so a name that
-            // contains the same invalid character twice still keeps one.
+            // Each pass removes every occurrence of that character.
             foreach (var invalidFileNameChar in Path.GetInvalidFileNameChars())
             {
                 if (cleanName.Contains(invalidFileNameChar))
                 {
-                    var index = cleanName.IndexOf(invalidFileNameChar);
-                    cleanName = cleanName.Remove(index, 1);
+                    cleanName = cleanName.Replace(invalidFileNameChar.ToString(), string.Empty);
                 }
             }
 
-            // ChangeExtension replaces anything after the last dot. For example, a game named
-            // "Foo.Bar" produces "Foo.stik".
-            cleanName = Path.ChangeExtension(cleanName, "stik");
+            // The extension is added to the whole name, so a game named "Foo.Bar" produces
+            // "Foo.Bar.stik".
+            cleanName = cleanName + ".stik";
             // The stik is written into the given folder, which is created when it is absent.
             Directory.CreateDirectory(stikPath);
             cleanName = Path.Combine(stikPath, cleanName);
