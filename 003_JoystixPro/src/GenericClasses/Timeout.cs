@@ -53,13 +53,14 @@ namespace Joystix_Pro.GenericClasses {
 
 		protected void TimeoutCheck(object state) {
 			if ((DateTime.UtcNow - _LastActivity) >= _TimeOut) {
-				_TimedOut = true;
 				// Disposing the timer stops further checks, so TimedOut fires once per idle
-				// period.
+				// period. The flag is set only afterwards, so a MarkActivity that sees it
+				// creates a timer this callback no longer disposes.
 				if (_TimeoutCheck != null) {
 					_TimeoutCheck.Dispose();
 					_TimeoutCheck = null;
 				}
+				_TimedOut = true;
 				OnTimedOut(_LastActivity);
 			}
 		}

@@ -45,8 +45,9 @@ namespace Joystix_Pro.Services
                         if(!Directory.Exists(Path.GetDirectoryName(completePath)))
                             Directory.CreateDirectory(Path.GetDirectoryName(completePath));
 
-                        var download =
-                            new WebClient().DownloadFileTaskAsync(nameAndPath.Path, completePath);
+                        var webClient = new WebClient();
+                        var download = webClient.DownloadFileTaskAsync(nameAndPath.Path, completePath);
+                        download.ContinueWith(finished => webClient.Dispose());
                         downloads.Add(download);
                     }
                 }
