@@ -115,7 +115,8 @@ namespace Joystix_Pro.Tests
             Thread.Sleep(1500);
             Assert.Null(service.ControllerInfo);
             // Each retry disposes the input object of the one before.
-            var directInput = DirectInputOf(service);
+            ComObject directInput = null;
+            Assert.True(SpinWait.SpinUntil(() => (directInput = DirectInputOf(service)) != null, 10000));
             Assert.True(SpinWait.SpinUntil(() => DirectInputOf(service) != directInput, 10000));
             Assert.True(directInput.Disposed);
 
