@@ -62,7 +62,8 @@ namespace Joystix_Pro.Tests
             {
                 { "Fire,True", new KeyItem { Key = VirtualKeyCode.VkA, Modifiers = new List<VirtualKeyCode> { VirtualKeyCode.Control, VirtualKeyCode.Shift } } },
                 { "Walk", new KeyItem { Key = VirtualKeyCode.Space } },
-                { "Run,False", new KeyItem { Key = VirtualKeyCode.Space } }
+                { "Run,False", new KeyItem { Key = VirtualKeyCode.Space } },
+                { ",", new KeyItem() }
             };
             Write("listed.dlc", fromList);
             Write("mapped.dlc", Game("Mapped",
@@ -74,7 +75,8 @@ namespace Joystix_Pro.Tests
 
             Assert.Equal(new[] { "Listed", "Mapped" }, StixHelper.GetBladeList());
             var listed = StixHelper.GetBladeGameBindings("Listed");
-            Assert.Equal(new[] { "CTRL + Shift + A", "Space" }, listed.Keys);
+            Assert.Equal(new[] { "CTRL + Shift + A", "None", "Space" }, listed.Keys);
+            Assert.Equal(new ActionAndToggle { Action = "", Toggle = false }, listed["None"]);
             Assert.Equal(new ActionAndToggle { Action = "Fire", Toggle = true }, listed["CTRL + Shift + A"]);
             Assert.Equal(new ActionAndToggle { Action = "Walk", Toggle = false }, listed["Space"]);
             var mapped = StixHelper.GetBladeGameBindings("Mapped");

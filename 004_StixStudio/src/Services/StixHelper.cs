@@ -78,9 +78,9 @@ namespace Stix_Studio.Services
                 foreach (var actionKey in LoadedStik.ActionList) {
                     var splitKey = actionKey.Key.Split(',');
                     var actionToggle = new ActionAndToggle();
-                    // A key without a comma is treated as not a toggle; a second part that is not
-                    // "True" or "False" throws.
-                    if (splitKey.Length > 1)
+                    // A key without a comma, or with nothing after it such as the bare ",", is
+                    // treated as not a toggle; a second part that is not "True" or "False" throws.
+                    if (splitKey.Length > 1 && splitKey[1].Length > 0)
                         actionToggle = new ActionAndToggle {
                             Action = splitKey[0],
                             Toggle = bool.Parse(splitKey[1])

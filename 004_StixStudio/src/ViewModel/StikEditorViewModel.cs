@@ -367,7 +367,7 @@ namespace Stix_Studio.ViewModel
                 var actionList = _Stik.ActionList.Select(al => new
                     {
                         Action = al.Key.Remove(al.Key.LastIndexOf(',')),
-                        Keys = new FriendlyKeyItem(al.Value, al.Key.Contains(",") ? bool.Parse(al.Key.Split(',').Last()) : false, al.Key == "," ? Visibility.Collapsed: Visibility.Visible)
+                        Keys = new FriendlyKeyItem(al.Value, al.Key.Contains(",") && !al.Key.EndsWith(",") ? bool.Parse(al.Key.Split(',').Last()) : false, al.Key == "," ? Visibility.Collapsed: Visibility.Visible)
                     }).ToDictionary(l => l.Action, l => l.Keys);
 
                 // Makes sure an empty entry exists, so selecting it in a button combo box passes
