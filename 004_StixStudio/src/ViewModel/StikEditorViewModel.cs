@@ -590,41 +590,52 @@ namespace Stix_Studio.ViewModel
                 bool? result = bindingEditorView.ShowDialog();
                 if (result.HasValue && result.Value)
                 {
+                    // A new name that another action already uses is refused, as in
+                    // AddGridItemCommand, which keeps the ActionList view free of duplicate names.
+                    if (vm.ActionName != GridSelectedValue.Key && _Stik.ActionList.Select((s) => s.Key.Remove(s.Key.LastIndexOf(','))).Count((action) => action == vm.ActionName) > 0) return;
 
                     // The toggle is part of the key, so an edit is a remove and re-add under the
                     // new key.
                     _Stik.ActionList.Remove(key);
                     _Stik.ActionList.Add(vm.ActionName + "," + vm.Toggle,vm.FriendlyKeyItem.KeyItem);
-                    // Pushes the new keys and toggle into mappings that use this action. In each
-                    // mode only the first matching short and first matching long mapping are
-                    // updated.
-                    if (_Stik.ButtonMappings.Any((bm) => bm.Value.Any((bi) => bi.ActionName == vm.ActionName)))
+                    // Pushes the new name, keys and toggle into every short and long mapping that
+                    // uses this action under its old name. The wheel, texter and mode flags follow
+                    // the new keys, as in ChangeMapping.
+                    if (_Stik.ButtonMappings.Any((bm) => bm.Value.Any((bi) => bi.ActionName == GridSelectedValue.Key || bi.LongActionName == GridSelectedValue.Key)))
                     {
                         for (int i = 0; i < _Stik.ButtonMappings.Count; i++)
                         {
                             var buttonMappingList = _Stik.ButtonMappings[i];
-                            var mapping = buttonMappingList.FirstOrDefault((bm) => bm.ActionName == vm.ActionName);
-
-                            if (mapping != null)
+                            foreach (var mapping in buttonMappingList.Where((bm) => bm.ActionName == GridSelectedValue.Key))
                             {
+                                mapping.ActionName = vm.ActionName;
                                 mapping.Toggle = vm.Toggle;
                                 mapping.KeyItems = new List<KeyItem>() {vm.FriendlyKeyItem.KeyItem};
+                                mapping.MouseWheelMove = vm.FriendlyKeyItem.KeyItem.MouseWheelMove;
+                                mapping.Texter = vm.FriendlyKeyItem.KeyItem.Texter;
+                                mapping.ModeChange = vm.FriendlyKeyItem.KeyItem.Mode;
                             }
 
                             var longButtonMappingList = _Stik.ButtonMappings[i];
-                            var longmapping = longButtonMappingList.FirstOrDefault((bm) => bm.LongActionName == vm.ActionName);
-
-                            if (longmapping != null)
+                            foreach (var longmapping in longButtonMappingList.Where((bm) => bm.LongActionName == GridSelectedValue.Key))
                             {
+                                longmapping.LongActionName = vm.ActionName;
                                 longmapping.LongToggle = vm.Toggle;
                                 longmapping.LongKeyItems = new List<KeyItem>() { vm.FriendlyKeyItem.KeyItem };
+                                longmapping.LongMouseWheelMove = vm.FriendlyKeyItem.KeyItem.MouseWheelMove;
+                                longmapping.LongTexter = vm.FriendlyKeyItem.KeyItem.Texter;
+                                longmapping.LongModeChange = vm.FriendlyKeyItem.KeyItem.Mode;
                             }
 
                         }
                     }
                  
                     _Changed = true;
+                    SetBoundActions();
                     RaisePropertyChanged("ActionList");
+                    // The rebuilt list drops the old name from the combo boxes, so they re-read
+                    // the renamed mappings.
+                    RaiseAllButtonsChanged();
 
                 }
             }
@@ -1285,10 +1296,12 @@ namespace Stix_Studio.ViewModel
         /// Sets the short-press action of one button in the current mode. An empty name clears the
         /// short half, and a name is looked up in the display ActionList, so it must be an existing
         /// action name without its ",True"/",False" suffix. A name that isn't there makes the
-        /// ActionList indexer throw.
+        /// ActionList indexer throw. A null, which a combo box writes when a rebuilt ActionList no
+        /// longer holds its selection, is ignored while the button's action is still listed.
         /// </summary>
         private void ChangeMapping(string actionName, ControllerButtons controllerButton)
         {
+            if (actionName == null && ActionList.ContainsKey(GetMapping(controllerButton))) return;
 
             // Clearing. If the mapping has no long action, the whole mapping is removed. Otherwise
             // only its short half is blanked so the long press survives.
@@ -1353,6 +1366,7 @@ namespace Stix_Studio.ViewModel
         /// </summary>
         private void ChangeLongMapping(string actionName, ControllerButtons controllerButton)
         {
+            if (actionName == null && ActionList.ContainsKey(GetLongMapping(controllerButton))) return;
 
             if (string.IsNullOrEmpty(actionName))
             {
