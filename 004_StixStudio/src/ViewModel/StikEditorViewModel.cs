@@ -515,6 +515,7 @@ namespace Stix_Studio.ViewModel
         /// </summary>
         void DeleteGridItemCommand()
         {
+            if (GridSelectedValue.Value == null) return;
             var key = GridSelectedValue.Key + "," + GridSelectedValue.Value.Toggle.ToString();
             if (_Stik.ActionList.ContainsKey(key))
             {
