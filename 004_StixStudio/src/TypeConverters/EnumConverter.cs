@@ -25,8 +25,9 @@ namespace Stix_Studio.TypeConverters
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var parameterString = parameter as string;
-            // Only a checked radio button should write back its parameter's enum value; an
-            // unparsable name throws.
+            // Only a checked radio button writes back its parameter's enum value; an unchecked one
+            // leaves the property alone. An unparsable name throws.
+            if (Equals(value, false)) return Binding.DoNothing;
             if (parameterString != null) return Enum.Parse(targetType, parameterString);
             return DependencyProperty.UnsetValue;
         }
