@@ -169,7 +169,7 @@ namespace Stix_Studio.ViewModel
             var jsonSerializer             = new ProJsonSerializer();
             var serializerService          = new DirectorySerializerService(jsonSerializer);
             // Names must be non-empty and must not match a loaded GameName. The check runs before
-            // '/' is replaced, so "a/b" passes even when "a b" exists.
+            // invalid characters are replaced, so "a/b" passes even when "a b" exists.
             if (string.IsNullOrEmpty(NewStikName) || _stix.FirstOrDefault(x => x.GameName == NewStikName)!= null)
             {
                 MessageBox.Show("You cannot use an empty name or the same name as an existing Stik File.");
@@ -193,11 +193,12 @@ namespace Stix_Studio.ViewModel
                 stix.ActionList = new Dictionary<string, KeyItem> { { "Type,True", new KeyItem { Texter = true } } };
                 stix.WindowsTexter = true;
             }
-            if (NewStikName.Contains("/"))
+            if (NewStikName.IndexOfAny(Path.GetInvalidFileNameChars()) > -1)
             {
-                // '/' would act as a directory separator in the file path, so it becomes a space.
-                // For example, "Foo/Bar" becomes "Foo Bar".
-                NewStikName = NewStikName.Replace('/', ' ');
+                // '/', '\' and the other characters invalid in a file name would act as directory
+                // separators or make the file path invalid, so each becomes a space. For example,
+                // "Foo/Bar" becomes "Foo Bar".
+                NewStikName = Path.GetInvalidFileNameChars().Aggregate(NewStikName, (current, badChar) => current.Replace(badChar, ' '));
             }
             stix.GameName = NewStikName;
             stix.StikName = NewStikName;
