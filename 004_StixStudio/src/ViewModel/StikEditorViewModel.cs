@@ -46,10 +46,10 @@ namespace Stix_Studio.ViewModel
 
 
 
-                AButtonImage = new BitmapImage(new System.Uri("/Images/A_Button.png"));
-                BButtonImage = new BitmapImage(new System.Uri("/Images/B_Button.png"));
-                XButtonImage = new BitmapImage(new System.Uri(@"/Images/X_Button.png"));
-                YButtonImage = new BitmapImage(new System.Uri(@"/Images/Y_Button.png"));
+                AButtonImage = new BitmapImage(new System.Uri("/Images/A_Button.png", System.UriKind.Relative));
+                BButtonImage = new BitmapImage(new System.Uri("/Images/B_Button.png", System.UriKind.Relative));
+                XButtonImage = new BitmapImage(new System.Uri(@"/Images/X_Button.png", System.UriKind.Relative));
+                YButtonImage = new BitmapImage(new System.Uri(@"/Images/Y_Button.png", System.UriKind.Relative));
 
 
 
@@ -244,6 +244,8 @@ namespace Stix_Studio.ViewModel
                                 RemoveLong(bm);
                             }
                         }
+                        _Changed = true;
+                        SetBoundActions();
                         RaiseAllButtonsChanged();
                     }
                     else
@@ -556,12 +558,12 @@ namespace Stix_Studio.ViewModel
                 if (_Stik.ActionList.Select((s) => s.Key.Remove(s.Key.LastIndexOf(','))).Count((action) => action == vm.ActionName) == 0)
                 {
                     _Stik.ActionList.Add(vm.ActionName + "," + vm.Toggle, vm.FriendlyKeyItem.KeyItem);
+                    _Changed = true;
                 }
                 RaisePropertyChanged("ActionList");
             }
           
             SetBoundActions();
-            _Changed = true;
         }
 
         private RelayCommand _EditGridItem;
