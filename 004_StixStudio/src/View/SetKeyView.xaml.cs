@@ -24,7 +24,8 @@ namespace Stix_Studio.View
         /// </summary>
         private Dictionary<VirtualKeyCode, bool> _Keys;
         /// <summary>
-        /// Modifier state seen on the last key-down, read when the capture completes.
+        /// Modifier state seen on the last key-down, read when the capture completes and reset
+        /// after it.
         /// </summary>
         private ModifierKeys _ModifierKeys;
         private bool _Done;
@@ -189,8 +190,10 @@ namespace Stix_Studio.View
                 CapturedKeyItem = keyItem;
             }
             OnOnKeysCaptured();
-            // Cleared after raising so the next press starts a fresh capture.
+            // Cleared after raising so the next press starts a fresh capture, and the release of
+            // a modifier held for this capture raises no second one of the bare modifier.
             _Keys.Clear();
+            _ModifierKeys = ModifierKeys.None;
         }
 
         /// <summary>
