@@ -48,9 +48,9 @@ namespace Joystix_Pro.Services
                 return;
             }
 
-            // Abort is skipped only when the polling thread stops itself after a failed Poll, so
-            // it can still report the loss.
-            if (pollingThread != Thread.CurrentThread)
+            // Abort is skipped while the thread is Running; such a loop ends after its current
+            // Poll, since it is no longer the polling thread.
+            if (pollingThread.ThreadState != System.Threading.ThreadState.Running)
             {
                 pollingThread.Abort();
             }
@@ -61,7 +61,7 @@ namespace Joystix_Pro.Services
         {
             try
             {
-                while (_ControllerPolling)
+                while (_ControllerPolling && _PollingThread == Thread.CurrentThread)
                 {
                     _ProController.Poll();
                     Thread.Sleep(_PollingTime);
