@@ -33,8 +33,8 @@ namespace Joystix_Pro.Services
         {
             _ControllerPolling = true;
             _PollingTime = pollingTime;
-            // A fresh thread per call; calling StartPolling twice leaves the earlier thread
-            // running unreferenced.
+            // A fresh thread per call; calling StartPolling twice ends the earlier thread's loop
+            // after its current Poll, since it is no longer the polling thread.
             _PollingThread = new Thread(PollController) { Priority = ThreadPriority.AboveNormal };
             _PollingThread.Start();
         }
