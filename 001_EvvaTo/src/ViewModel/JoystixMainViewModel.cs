@@ -440,8 +440,11 @@ namespace EvvaTo.ViewModel
                 RaisePropertyChanged("ControllerFound");
                 // The layout and save commands ask ControllerFound again, on the UI thread:
                 // controller events arrive off it (there is no dispatcher in design mode).
-                Globals.MainThreadDispatcher?.Invoke(ViewControllerLayout.RaiseCanExecuteChanged);
-                Globals.MainThreadDispatcher?.Invoke(SaveAdvancedView.RaiseCanExecuteChanged);
+                Globals.MainThreadDispatcher?.Invoke(() =>
+                {
+                    ViewControllerLayout.RaiseCanExecuteChanged();
+                    SaveAdvancedView.RaiseCanExecuteChanged();
+                });
                 if (value)
                 {
                     ControllerDetectingText = "Controller Detected!";
