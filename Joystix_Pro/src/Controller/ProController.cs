@@ -214,7 +214,7 @@ namespace Joystix_Pro.Controller
 			// DirectInput devices.
 			if (IsXInputDevice())
 			{
-				controller = AquireXInputController(directInput, controllerInfo, out controllerInformation);
+				controller = AcquireXInputController(directInput, controllerInfo, out controllerInformation);
 			}
 			else
 			{
@@ -250,7 +250,7 @@ namespace Joystix_Pro.Controller
 			return joystick;
 		}
 
-		private static SlimDX.XInput.Controller AquireXInputController(IDirectInput directInput,
+		private static SlimDX.XInput.Controller AcquireXInputController(IDirectInput directInput,
 												IEnumerable<IControllerInfo> controllerInfo, out IControllerInfo controllerInformation)
 		{
 			var controller = new SlimDX.XInput.Controller(UserIndex.One);

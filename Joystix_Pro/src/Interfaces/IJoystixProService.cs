@@ -9,7 +9,7 @@ namespace Joystix_Pro.Interfaces
         event JoystixProServiceDelegates.OnControllerAcquired ControllerAcquired;
         event JoystixProServiceDelegates.OnControllerLost OnControllerLostEvent;
         event JoystixProServiceDelegates.OnModeChange ModeChange;
-        event JoystixProServiceDelegates.OnTexterModeChage TexterModeChange;
+        event JoystixProServiceDelegates.OnTexterModeChange TexterModeChange;
         event JoystixProServiceDelegates.OnTexterThumbStickChange TexterColorThumbStickStateChange;
         event JoystixProServiceDelegates.OnTexterThumbStickChange TexterTextThumbStickStateChange;
         event ControllerStateItemsEventDelegates.OnButtonsChange TexterModeButtonPressed;

@@ -63,7 +63,7 @@ namespace Joystix_Pro.Services
                 // Only the last backslash-separated segment is sanitized, so invalid characters in
                 // the directory part stay as they are. A name made of invalid characters only
                 // becomes spaces rather than empty.
-                var fileName = SanatizeStikName(fullFilePath.Split('\\').Last());
+                var fileName = SanitizeStikName(fullFilePath.Split('\\').Last());
                 
                 File.WriteAllText(Path.Combine(filePath, fileName), serializedText);
                 return true;
@@ -75,11 +75,11 @@ namespace Joystix_Pro.Services
             }
         }
 
-        public string SanatizeStikNameOld(string stikName)
+        public string SanitizeStikNameOld(string stikName)
         {
             return Path.GetInvalidFileNameChars().Aggregate(stikName, (current, badChar) => current.Replace(badChar, ' '));
         }
-        public string SanatizeStikName(string stikName)
+        public string SanitizeStikName(string stikName)
         {
             // Invalid characters become spaces, and apostrophes are replaced with a backtick as
             // well.

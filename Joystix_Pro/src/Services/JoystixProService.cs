@@ -63,7 +63,7 @@ namespace Joystix_Pro.Services
         public event JoystixProServiceDelegates.OnControllerAcquired ControllerAcquired;
         public event JoystixProServiceDelegates.OnControllerLost OnControllerLostEvent;
         public event JoystixProServiceDelegates.OnModeChange ModeChange;
-        public event JoystixProServiceDelegates.OnTexterModeChage TexterModeChange;
+        public event JoystixProServiceDelegates.OnTexterModeChange TexterModeChange;
         public event JoystixProServiceDelegates.OnTexterThumbStickChange TexterColorThumbStickStateChange;
         public event JoystixProServiceDelegates.OnTexterThumbStickChange TexterTextThumbStickStateChange;
         public event ControllerStateItemsEventDelegates.OnButtonsChange TexterModeButtonPressed;

@@ -15,7 +15,7 @@ namespace Joystix_Pro.Services
 
         public delegate void OnModeChange(int mode);
 
-        public delegate void OnTexterModeChage(bool inTexterMode);
+        public delegate void OnTexterModeChange(bool inTexterMode);
 
         public delegate void OnTexterThumbStickChange(int? zone, double? degree, Vector2 vector);
     }

@@ -104,12 +104,12 @@ namespace Joystix_Pro.Services
             if(stikFileName.Count(f=>f ==':')>1)
             {
                 val = path.Split('\\').Last();
-                val = _DirectorySerializerService.SanatizeStikName(val);
+                val = _DirectorySerializerService.SanitizeStikName(val);
             }
             else
             {
                 val = Path.GetFileName(path);
-                val = _DirectorySerializerService.SanatizeStikNameOld(val);
+                val = _DirectorySerializerService.SanitizeStikNameOld(val);
             }
             // Reads the sanitised file name inside the original directory, so the file on disk
             // must already carry that sanitised name.
