@@ -40,9 +40,9 @@ namespace Joystix_Pro.Enums {
 		public void AddItems(IEnumerable<T> items) {
 			// Except drops values already held and repeats within items, so every AddItem call
 			// below adds.
-			var itemsL = items.Except(OldItems).ToList();
-			for (var c = 0; c < itemsL.Count; c++) {
-				AddItem(itemsL[c]);
+			var newItems = items.Except(OldItems).ToList();
+			for (var c = 0; c < newItems.Count; c++) {
+				AddItem(newItems[c]);
 			}
 		}
 
@@ -66,14 +66,14 @@ namespace Joystix_Pro.Enums {
 
 
 		public void RemoveItems(IEnumerable<T> items) {
-			List<T> itemsL;
+			List<T> heldItems;
 			// Only the snapshot of held values is taken under _Locker; the removals below run
 			// after it is released.
 			lock (_Locker) {
-				itemsL = OldItems.Intersect(items).ToList();
+				heldItems = OldItems.Intersect(items).ToList();
 			}
-			for (var c = 0; c < itemsL.Count; c++) {
-				RemoveItem(itemsL[c]);
+			for (var c = 0; c < heldItems.Count; c++) {
+				RemoveItem(heldItems[c]);
 			}
 		}
 

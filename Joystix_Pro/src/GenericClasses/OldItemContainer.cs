@@ -37,10 +37,10 @@ namespace Joystix_Pro.GenericClasses {
 		/// held or repeated within items.
 		/// </summary>
 		public bool AddItems(IEnumerable<T> items) {
-			var itemsL = items.ToList();
+			var itemList = items.ToList();
 			var allSuccess = true;
-			for (var c = 0; c < itemsL.Count; c++) {
-				if (!AddItem(itemsL[c])) {
+			for (var c = 0; c < itemList.Count; c++) {
+				if (!AddItem(itemList[c])) {
 					allSuccess = false;
 					continue;
 				}
@@ -50,9 +50,9 @@ namespace Joystix_Pro.GenericClasses {
 
 
 		public void RemoveItems(IEnumerable<T> items) {
-			var itemsL = items.ToList();
-			for (var c = 0; c < itemsL.Count; c++) {
-				RemoveItem(itemsL[c]);
+			var itemList = items.ToList();
+			for (var c = 0; c < itemList.Count; c++) {
+				RemoveItem(itemList[c]);
 			}
 		}
 

@@ -71,10 +71,10 @@ namespace Joystix_Pro.Services
 
         private static IEnumerable<Guid> GetLocalFileList(string path)
         {
-            var def = new HashSet<Guid>();
+            var localIds = new HashSet<Guid>();
 
             if (!Directory.Exists(path))
-                return def;
+                return localIds;
 
             var files = Directory.GetFiles(path, "*.json");
             foreach (var file in files)
@@ -83,10 +83,10 @@ namespace Joystix_Pro.Services
                 Guid id;
                 // Json files whose names are not GUIDs are ignored.
                 if (Guid.TryParse(fileName, out id))
-                    def.Add(id);
+                    localIds.Add(id);
             }
 
-            return def;
+            return localIds;
         }
     }
 }

@@ -84,46 +84,46 @@ namespace Joystix_Pro.Services
 
 		public void AddKey(ControllerButtons button)
 		{
-			ControllerToButtonMapping bm = _ControllerToButtons.GetButtonMapping(button);
+			ControllerToButtonMapping mapping = _ControllerToButtons.GetButtonMapping(button);
 
-			if (bm == null)
+			if (mapping == null)
 				return;
 
-			if (bm.HasLongButton())
+			if (mapping.HasLongButton())
 			{
-				HandleLongButtonPress(bm, button, _CurrentMode, true, _TimeToLong);
+				HandleLongButtonPress(mapping, button, _CurrentMode, true, _TimeToLong);
 				return;
 			}
 
-			var kb = new KeyItemAndControllerButton
+			var keyAndButton = new KeyItemAndControllerButton
 			{
 				ControllerButton = button,
 				Mode = _CurrentMode
 			};
 
-			if (!bm.IsToggle())
+			if (!mapping.IsToggle())
 			{
 				// Non-toggle presses are recorded once per button and mode; a duplicate press, or
 				// any press in texter mode, is dropped so no second KeyPressed is raised without a
 				// matching release.
-				if (_TexterMode || !_OldKeysAndButtons.AddItem(kb))
+				if (_TexterMode || !_OldKeysAndButtons.AddItem(keyAndButton))
 					return;
 			}
 
-			if (bm.IsToggle())
+			if (mapping.IsToggle())
 			{
-				if (bm.IsMouseWheel())
+				if (mapping.IsMouseWheel())
 				{
-					StartScrolling(bm);
+					StartScrolling(mapping);
 
 					return;
 				}
 
-				ToggleItem(bm, button, _CurrentMode);
+				ToggleItem(mapping, button, _CurrentMode);
 			}
 			else
 			{
-				AddItem(bm, button, _CurrentMode);
+				AddItem(mapping, button, _CurrentMode);
 			}
 
 		}
@@ -178,23 +178,23 @@ namespace Joystix_Pro.Services
 			// The press-time mode is looked up first so a release is matched against the mapping
 			// that was active when the button went down, even if the mode has since changed; with
 			// no recorded press it falls back to the current mode.
-			KeyItemAndControllerButton lastItem = this._OldKeysAndButtons.OldItems.FirstOrDefault(kb => kb.ControllerButton == button);
+			KeyItemAndControllerButton lastItem = this._OldKeysAndButtons.OldItems.FirstOrDefault(k => k.ControllerButton == button);
 			int mode = lastItem != null ? lastItem.Mode : _CurrentMode;
 
-			ControllerToButtonMapping bm = _ControllerToButtons.GetButtonMapping(button, mode);
+			ControllerToButtonMapping mapping = _ControllerToButtons.GetButtonMapping(button, mode);
 
-			if (bm == null)
+			if (mapping == null)
 				return;
 
-			if (bm.HasLongButton())
+			if (mapping.HasLongButton())
 			{
-				HandleLongButtonPress(bm, button, mode, false, _TimeToLong);
+				HandleLongButtonPress(mapping, button, mode, false, _TimeToLong);
 				return;
 			}
 
-			if (bm.IsToggle())
+			if (mapping.IsToggle())
 			{
-				if (bm.IsMouseWheel())
+				if (mapping.IsMouseWheel())
 				{
 					StopScrolling();
 				}
@@ -204,7 +204,7 @@ namespace Joystix_Pro.Services
 			if (_TexterMode || lastItem == null)
 				return;
 
-			if (!bm.IsToggle())
+			if (!mapping.IsToggle())
 				RemoveItem(_ControllerToButtons.GetButtonMapping(lastItem.ControllerButton, lastItem.Mode), lastItem.Mode);
 		}
 
@@ -256,23 +256,23 @@ namespace Joystix_Pro.Services
 
 		private void LongPressCallback(object state)
 		{
-			ControllerToButtonMapping bm = state as ControllerToButtonMapping;
-			if (bm != null)
+			ControllerToButtonMapping mapping = state as ControllerToButtonMapping;
+			if (mapping != null)
 			{
 				// Setting the entry to null rather than removing it marks the press as already
 				// long, so the release path in HandleLongButtonPress sees a null timer and calls
 				// RemoveLongItem instead of firing a short press.
-				if (_LongKeysPressed.ContainsKey(bm))
+				if (_LongKeysPressed.ContainsKey(mapping))
 				{
-					_LongKeysPressed[bm].Dispose();
-					_LongKeysPressed[bm] = null;
+					_LongKeysPressed[mapping].Dispose();
+					_LongKeysPressed[mapping] = null;
 
-					if (bm.IsLongToggle())
+					if (mapping.IsLongToggle())
 					{
-						ToggleLongItem(bm, bm.GamePadbutton.Value, _CurrentMode);
+						ToggleLongItem(mapping, mapping.GamePadbutton.Value, _CurrentMode);
 					}
 
-					AddLongItem(bm, bm.GamePadbutton.Value, _CurrentMode);
+					AddLongItem(mapping, mapping.GamePadbutton.Value, _CurrentMode);
 				}
 			}
 		}
@@ -307,15 +307,15 @@ namespace Joystix_Pro.Services
 			if (_TexterMode)
 				return;
 
-			var kb = new KeyItemAndControllerButton()
+			var keyAndButton = new KeyItemAndControllerButton()
 			{
 				Mode = mode,
 				ControllerButton = mapping.GamePadbutton.Value,
 				Long = false
 			};
 
-			this._OldKeysAndButtons.RemoveItem(kb);
-			var newMapping = _ControllerToButtons.GetButtonMapping(kb.ControllerButton, kb.Mode);
+			this._OldKeysAndButtons.RemoveItem(keyAndButton);
+			var newMapping = _ControllerToButtons.GetButtonMapping(keyAndButton.ControllerButton, keyAndButton.Mode);
 
 			if (mapping.IsKeyboardKey())
 			{
@@ -328,10 +328,10 @@ namespace Joystix_Pro.Services
 				int newmode = 0;
 				foreach (KeyItemAndControllerButton keyItem in _OldKeysAndButtons.OldItems)
 				{
-					var bm = _ControllerToButtons.GetButtonMapping(keyItem.ControllerButton, keyItem.Mode);
+					var heldMapping = _ControllerToButtons.GetButtonMapping(keyItem.ControllerButton, keyItem.Mode);
 
-					if (bm.IsModeKey())
-						newmode = (int)bm.ModeChange;
+					if (heldMapping.IsModeKey())
+						newmode = (int)heldMapping.ModeChange;
 				}
 				SetMode(newmode);
 			}
@@ -367,13 +367,13 @@ namespace Joystix_Pro.Services
 			if (_TexterMode)
 				return;
 
-			KeyItemAndControllerButton kb = new KeyItemAndControllerButton();
-			kb.Mode = mode;
-			kb.ControllerButton = mapping.GamePadbutton.Value;
-			kb.Long = true;
+			KeyItemAndControllerButton keyAndButton = new KeyItemAndControllerButton();
+			keyAndButton.Mode = mode;
+			keyAndButton.ControllerButton = mapping.GamePadbutton.Value;
+			keyAndButton.Long = true;
 
-			this._OldKeysAndButtons.RemoveItem(kb);
-			ControllerToButtonMapping newMapping = _ControllerToButtons.GetButtonMapping(kb.ControllerButton, kb.Mode);
+			this._OldKeysAndButtons.RemoveItem(keyAndButton);
+			ControllerToButtonMapping newMapping = _ControllerToButtons.GetButtonMapping(keyAndButton.ControllerButton, keyAndButton.Mode);
 
 			if (mapping.IsLongKeyboardKey())
 			{
@@ -385,10 +385,10 @@ namespace Joystix_Pro.Services
 				int newmode = 0;
 				foreach (KeyItemAndControllerButton keyItem in _OldKeysAndButtons.OldItems)
 				{
-					var bm = _ControllerToButtons.GetButtonMapping(keyItem.ControllerButton, keyItem.Mode);
+					var heldMapping = _ControllerToButtons.GetButtonMapping(keyItem.ControllerButton, keyItem.Mode);
 
-					if (bm.IsLongModeKey())
-						newmode = (int)bm.LongModeChange;
+					if (heldMapping.IsLongModeKey())
+						newmode = (int)heldMapping.LongModeChange;
 				}
 				SetMode(newmode);
 			}
@@ -399,30 +399,30 @@ namespace Joystix_Pro.Services
 			if (_TexterMode)
 				return;
 
-			KeyItemAndControllerButton kb = new KeyItemAndControllerButton();
-			kb.ControllerButton = button;
-			kb.Mode = mode;
+			KeyItemAndControllerButton keyAndButton = new KeyItemAndControllerButton();
+			keyAndButton.ControllerButton = button;
+			keyAndButton.Mode = mode;
 
 			// Toggle state is keyed by button and mode: a second press in the same mode releases
 			// the item, found by button in _OldKeysAndButtons so its recorded mode is used.
-			if (_ToggledButtons.OldItems.Contains(kb))
+			if (_ToggledButtons.OldItems.Contains(keyAndButton))
 			{
-				KeyItemAndControllerButton newKb = this._OldKeysAndButtons.OldItems.FirstOrDefault(k => k.ControllerButton == button);
+				KeyItemAndControllerButton recordedPress = this._OldKeysAndButtons.OldItems.FirstOrDefault(k => k.ControllerButton == button);
 
-				if (newKb == null)
+				if (recordedPress == null)
 					return;
 
-				ControllerToButtonMapping newMapping = _ControllerToButtons.GetButtonMapping(button, newKb.Mode); 
+				ControllerToButtonMapping newMapping = _ControllerToButtons.GetButtonMapping(button, recordedPress.Mode); 
 
 				// RemoveItem runs before the toggle entry is dropped; if no press is recorded the
 				// method returns early and the button stays toggled.
-				RemoveItem(newMapping, newKb.Mode);
-				_ToggledButtons.RemoveItem(kb); 
+				RemoveItem(newMapping, recordedPress.Mode);
+				_ToggledButtons.RemoveItem(keyAndButton); 
 			}
 			else
 			{
 				AddItem(mapping, button, mode);
-				_ToggledButtons.AddItem(kb);
+				_ToggledButtons.AddItem(keyAndButton);
 			}			
 		}
 
@@ -431,23 +431,23 @@ namespace Joystix_Pro.Services
 			if (_TexterMode)
 				return;
 
-			KeyItemAndControllerButton kb = new KeyItemAndControllerButton();
-			kb.ControllerButton = button;
-			kb.Mode = mode;
-			kb.Long = true;
+			KeyItemAndControllerButton keyAndButton = new KeyItemAndControllerButton();
+			keyAndButton.ControllerButton = button;
+			keyAndButton.Mode = mode;
+			keyAndButton.Long = true;
 
-			if (_ToggledButtons.OldItems.Contains(kb))
+			if (_ToggledButtons.OldItems.Contains(keyAndButton))
 			{
-				KeyItemAndControllerButton newKb = this._OldKeysAndButtons.OldItems.FirstOrDefault(k => k.ControllerButton == button);
+				KeyItemAndControllerButton recordedPress = this._OldKeysAndButtons.OldItems.FirstOrDefault(k => k.ControllerButton == button);
 
-				if (newKb == null)
+				if (recordedPress == null)
 					return;
 
-				_ToggledButtons.RemoveItem(kb);				
+				_ToggledButtons.RemoveItem(keyAndButton);				
 			}
 			else
 			{
-				_ToggledButtons.AddItem(kb);
+				_ToggledButtons.AddItem(keyAndButton);
 			}	
 		}
 
@@ -517,9 +517,9 @@ namespace Joystix_Pro.Services
 			HashSet<KeyItem> items = new HashSet<KeyItem>();
 			var thumbSticks = ControllerButtonsToNeverRemove();
 
-			foreach (var km in _ControllerToButtons.ButtonMappings)
+			foreach (var modeMappings in _ControllerToButtons.ButtonMappings)
 			{
-				foreach (var key in km.Value
+				foreach (var key in modeMappings.Value
 					.Where(bm => bm.GamePadbutton.HasValue && thumbSticks.Contains(bm.GamePadbutton.Value))
 					.SelectMany(bm => bm.KeyItems)
 					.ToList())

@@ -98,23 +98,23 @@ namespace Joystix_Pro.Services
             // The directory comes from the original argument, while the file name comes from the
             // path with .stik appended.
             string dir = Path.GetDirectoryName(stikFileName);
-            string val;
+            string fileName;
             // More than one colon selects the newer name sanitiser; otherwise the older one is
             // used.
             if(stikFileName.Count(f=>f ==':')>1)
             {
-                val = path.Split('\\').Last();
-                val = _DirectorySerializerService.SanitizeStikName(val);
+                fileName = path.Split('\\').Last();
+                fileName = _DirectorySerializerService.SanitizeStikName(fileName);
             }
             else
             {
-                val = Path.GetFileName(path);
-                val = _DirectorySerializerService.SanitizeStikNameOld(val);
+                fileName = Path.GetFileName(path);
+                fileName = _DirectorySerializerService.SanitizeStikNameOld(fileName);
             }
             // Reads the sanitised file name inside the original directory, so the file on disk
             // must already carry that sanitised name.
-            var s = File.ReadAllText(Path.Combine(dir, val));
-            return _Serializer.Deserialize<Stik>(s);
+            var json = File.ReadAllText(Path.Combine(dir, fileName));
+            return _Serializer.Deserialize<Stik>(json);
         }
     }
 }

@@ -108,10 +108,10 @@ namespace Joystix_Pro.Stix
 
             // An action is kept when at least one of its three slots is not NO_ACTION. A missing
             // primary, secondary or tertiary attribute throws a NullReferenceException here.
-            var tempVars = actions.Where(m => m.Attribute("primary").Value != "NO_ACTION" || m.Attribute("secondary").Value != "NO_ACTION" ||
+            var boundActions = actions.Where(m => m.Attribute("primary").Value != "NO_ACTION" || m.Attribute("secondary").Value != "NO_ACTION" ||
                                      m.Attribute("tertiary").Value != "NO_ACTION");
 
-            foreach (var action in tempVars)
+            foreach (var action in boundActions)
             {
                 var button = action.Attribute("id").Value;
                 var primary = action.Attribute("primary").Value;
