@@ -594,7 +594,7 @@ namespace Joystix_Pro.Controller
 
                 // This relies on the same numeric enum correspondence as the left stick, here
                 // through RightThumbStickButtons.
-                var thumbStick = value.GetButtons(ThumbSticks.Right).Select(lsb => (RightThumbStickButtons)lsb);
+                var thumbStick = value.GetButtons(ThumbSticks.Right).Select(rsb => (RightThumbStickButtons)rsb);
 
                 var addedButtons = thumbStick.Except(this._RightThumbStickButtonsDown.OldItems);
                 var removedButtons = this._RightThumbStickButtonsDown.OldItems.Except(thumbStick);

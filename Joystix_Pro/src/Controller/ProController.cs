@@ -229,13 +229,13 @@ namespace Joystix_Pro.Controller
 		}
 
 		private static IJoystick AcquireDirectInputController(IDirectInput directInput,
-												IEnumerable<IControllerInfo> controllerInfo, out IControllerInfo controller)
+												IEnumerable<IControllerInfo> controllerInfo, out IControllerInfo controllerInformation)
 		{
-			IDeviceInstance device = GetDeviceInstance(directInput, controllerInfo, out controller);
+			IDeviceInstance device = GetDeviceInstance(directInput, controllerInfo, out controllerInformation);
 
 			// The constructor returns before this point when no device is found, so device is
 			// never null here.
-			var joystick = new Joystick(directInput, device.InstanceGuid) { ControllerInfo = controller };
+			var joystick = new Joystick(directInput, device.InstanceGuid) { ControllerInfo = controllerInformation };
 
 			foreach (DeviceObjectInstance deviceObject in
 				joystick.GetObjects().Where(deviceObject => (deviceObject.ObjectType & ObjectDeviceType.Axis) != 0))

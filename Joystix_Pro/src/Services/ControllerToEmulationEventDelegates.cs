@@ -53,11 +53,11 @@ namespace Joystix_Pro.Services
                 }
                 var serializedText = _Serializer.Serialize(item);
 
-                var filePath = Path.GetDirectoryName(fullFilePath);
+                var directory = Path.GetDirectoryName(fullFilePath);
                 // A bare file name has no directory part and is saved in the working directory.
-                if (!string.IsNullOrEmpty(filePath) && !Directory.Exists(filePath))
+                if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                 {
-                    Directory.CreateDirectory(filePath);
+                    Directory.CreateDirectory(directory);
                 }
 
                 // Only the last backslash-separated segment is sanitized, so invalid characters in
@@ -65,7 +65,7 @@ namespace Joystix_Pro.Services
                 // becomes spaces rather than empty.
                 var fileName = SanitizeStikName(fullFilePath.Split('\\').Last());
                 
-                File.WriteAllText(Path.Combine(filePath, fileName), serializedText);
+                File.WriteAllText(Path.Combine(directory, fileName), serializedText);
                 return true;
             }
             catch (Exception ex)
