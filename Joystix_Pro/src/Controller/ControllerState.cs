@@ -281,8 +281,7 @@ namespace Joystix_Pro.Controller
         {
             // Flips the sign when reverse is set, for example 300 becomes -300. Values pass
             // through unchanged otherwise.
-            int us = reverse ? -1 : 1;
-            return direction * us;
+            return direction * (reverse ? -1 : 1);
         }
         #endregion
 

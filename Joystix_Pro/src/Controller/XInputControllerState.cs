@@ -113,9 +113,6 @@ namespace Joystix_Pro.Controller
             var threshold = minChangeValueLeft * 32767;
             var rightThreshold = minChangeValueRight * 32767;
 
-            var rawLeftLenght = minChangeValueLeft;
-            var rawRightLenght = minChangeValueRight;
-
             // This is a square dead zone: the stick is zeroed only when both axes are under the
             // threshold. The mouse stick skips it and gets the circular correction below instead.
             if (_MouseThumbStick != ThumbSticks.Left && Math.Abs(leftThumbValues.X) < threshold && Math.Abs(leftThumbValues.Y) < threshold)
@@ -135,10 +132,10 @@ namespace Joystix_Pro.Controller
             rightThumbValues = new Vector2(rightThumbValues.X,rightThumbValues.Y *-1).Normalize(new Vector2(0, 0), 32767);
 
             if (_MouseThumbStick == ThumbSticks.Left)
-                leftThumbValues = leftThumbValues.CorrectForCircularDeadZone(rawLeftLenght, 1.0f);
+                leftThumbValues = leftThumbValues.CorrectForCircularDeadZone(minChangeValueLeft, 1.0f);
 
             if (_MouseThumbStick == ThumbSticks.Right)
-                rightThumbValues = rightThumbValues.CorrectForCircularDeadZone(rawRightLenght, 1.0f);
+                rightThumbValues = rightThumbValues.CorrectForCircularDeadZone(minChangeValueRight, 1.0f);
 
             double? leftDegree;
             double? rightDegree;

@@ -289,7 +289,7 @@ namespace Joystix_Pro.Stix
                     {
                         // Enum.Parse throws ArgumentException for any token not declared in
                         // OldKeyMappings, which aborts the whole conversion and writes no file.
-                        var key = (VirtualKeyCode)((short)(int)Enum.Parse(typeof(OldKeyMappings), item));
+                        var key = (VirtualKeyCode)(int)Enum.Parse(typeof(OldKeyMappings), item);
 
                         if (IsModifierKey(item))
                         {
@@ -304,8 +304,7 @@ namespace Joystix_Pro.Stix
                 }
                 else
                 {
-                    var key = (VirtualKeyCode)((short)(int)Enum.Parse(typeof(OldKeyMappings), conversionHelper.Primary));
-                    keyItem.Key = key;
+                    keyItem.Key = (VirtualKeyCode)(int)Enum.Parse(typeof(OldKeyMappings), conversionHelper.Primary);
                 }
 
                 controllerButton.KeyItems.Add(keyItem);
@@ -383,7 +382,7 @@ namespace Joystix_Pro.Stix
                 {
                     foreach (var item in SplitIfNecessary(conversionHelper.Secondary))
                     {
-                        var key = (VirtualKeyCode)((short)(int)Enum.Parse(typeof(OldKeyMappings), item));
+                        var key = (VirtualKeyCode)(int)Enum.Parse(typeof(OldKeyMappings), item);
 
                         if (IsModifierKey(item))
                         {
@@ -396,8 +395,7 @@ namespace Joystix_Pro.Stix
                 }
                 else
                 {
-                    var key = (VirtualKeyCode)((short)(int)Enum.Parse(typeof(OldKeyMappings), conversionHelper.Secondary));
-                    keyItem.Key = key;
+                    keyItem.Key = (VirtualKeyCode)(int)Enum.Parse(typeof(OldKeyMappings), conversionHelper.Secondary);
                 }
                 
                 controllerButton.KeyItems.Add(keyItem);
@@ -474,7 +472,7 @@ namespace Joystix_Pro.Stix
                 {
                     foreach (var item in SplitIfNecessary(conversionHelper.Tertiary))
                     {
-                        var key = (VirtualKeyCode)((short)(int)Enum.Parse(typeof(OldKeyMappings), item));
+                        var key = (VirtualKeyCode)(int)Enum.Parse(typeof(OldKeyMappings), item);
 
                         if (IsModifierKey(item))
                         {
@@ -487,8 +485,7 @@ namespace Joystix_Pro.Stix
                 }
                 else
                 {
-                    var key = (VirtualKeyCode)((short)(int)Enum.Parse(typeof(OldKeyMappings), conversionHelper.Tertiary));
-                    keyItem.Key = key;
+                    keyItem.Key = (VirtualKeyCode)(int)Enum.Parse(typeof(OldKeyMappings), conversionHelper.Tertiary);
                 }
 
                 controllerButton.KeyItems.Add(keyItem);
