@@ -279,7 +279,7 @@ namespace Joystix_Pro.Stix
         {
             // Reads the field directly and does not look at LongKeyItems, so clearing the list
             // alone does not clear the mode.
-            get { return _LongModeChange; ; }
+            get { return _LongModeChange; }
             set
             {
                 _LongModeChange = value;
