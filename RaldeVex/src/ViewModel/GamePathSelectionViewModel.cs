@@ -142,12 +142,12 @@ namespace RaldeVex.ViewModel
             {
                 // The as-cast yields null for any payload that is not a string array, and that
                 // payload is skipped.
-                string[] s = e.Data.GetData(DataFormats.FileDrop, true) as string[];
-                if (s != null)
+                string[] files = e.Data.GetData(DataFormats.FileDrop, true) as string[];
+                if (files != null)
                 {
                     // Each match overwrites sNewFile, so the last usable file wins. Extension
                     // checks are case-sensitive.
-                    foreach (string dfp in s.Where(dfp => dfp.Contains(".lnk") || dfp.Contains(".url") || dfp.Contains(".iso")))
+                    foreach (string dfp in files.Where(dfp => dfp.Contains(".lnk") || dfp.Contains(".url") || dfp.Contains(".iso")))
                     {
                         if (Path.GetExtension(dfp) == ".lnk")
                         {
@@ -156,13 +156,13 @@ namespace RaldeVex.ViewModel
                         }
                         else if (Path.GetExtension(dfp) == ".url")
                         {
-                            string[] url = File.ReadAllLines(dfp);
+                            string[] lines = File.ReadAllLines(dfp);
                             // Takes the first line holding FILE: and strips the marker, e.g.
                             // "FILE:C:\g.iso" becomes "C:\g.iso".
-                            string empty = url.FirstOrDefault(s2 => s2.Contains("FILE:"));
-                            if (empty != null)
+                            string fileLine = lines.FirstOrDefault(line => line.Contains("FILE:"));
+                            if (fileLine != null)
                             {
-                                sNewFile = empty.Replace("FILE:", string.Empty);
+                                sNewFile = fileLine.Replace("FILE:", string.Empty);
                             }
                         }
                         else if (Path.GetExtension(dfp) == ".iso")
