@@ -671,14 +671,12 @@ namespace RaldeVex.Service
 
         public bool ColorOn()
         {
-            bool value = IsColorOn();
-            return value;
+            return IsColorOn();
         }
 
         public bool GroupingOn()
         {
-            bool value = IsGroupingOn();
-            return value;
+            return IsGroupingOn();
         }
 
         public bool RingSidesOn()
@@ -690,14 +688,12 @@ namespace RaldeVex.Service
 
         public bool MacrosOn()
         {
-            bool value = IsMacrosOn();
-            return value;
+            return IsMacrosOn();
         }
 
         public bool HelpOn()
         {
-            bool value = IsHelpOn();
-            return value;
+            return IsHelpOn();
         }
 
 
