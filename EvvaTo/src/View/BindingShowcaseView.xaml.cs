@@ -48,13 +48,13 @@ namespace EvvaTo.View
             ModeChanged(0);
 
             string path;
-            // Any controller whose name contains "Mano" uses the Joystix360MiniPNG folder; every
+            // Any controller whose name contains "Mano" uses the Joystix360MiniFolder; every
             // other controller is looked up by its product id, so a product id with no folder
             // gives a path to a missing file.
             if (!joystixProService.ControllerInfo.Name.Contains("Mano"))
                 path = Path.Combine(Globals.ControllerPath, joystixProService.ControllerInfo.ProductId.ToString(), Globals.ControllerPng);
             else
-                path = Path.Combine(Globals.ControllerPath, Globals.Joystix360MiniPNG, Globals.ControllerPng);
+                path = Path.Combine(Globals.ControllerPath, Globals.Joystix360MiniFolder, Globals.ControllerPng);
 
             // System.Uri needs an absolute path here, so Globals.ControllerPath has to be rooted
             // or the constructor throws.

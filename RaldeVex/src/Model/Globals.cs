@@ -25,6 +25,6 @@ namespace RaldeVex.Model
         /// The controller picture in each controller's folder, and the folder of the 360 mini's.
         /// </summary>
         public static string ControllerPng { get; set; } = "Controller.png";
-        public static string Joystix360MiniPNG { get; set; } = "JOYSTIX360_MINI";
+        public static string Joystix360MiniFolder { get; set; } = "JOYSTIX360_MINI";
     }
 }
