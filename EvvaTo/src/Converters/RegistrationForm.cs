@@ -26,7 +26,7 @@ namespace EvvaTo.Converters
         /// </summary>
         public bool AreEqual => PasswordBox.Password == ConfirmPasswordBox.Password;
 
-        public bool AllowMarkeing { get; set; }
+        public bool AllowMarketing { get; set; }
 
         #endregion
     }
@@ -46,7 +46,7 @@ namespace EvvaTo.Converters
                 {
                     PasswordBox = (WatermarkPasswordBox) values[0],
                     ConfirmPasswordBox = (WatermarkPasswordBox) values[1],
-                    AllowMarkeing = (bool) values[2]
+                    AllowMarketing = (bool) values[2]
                 };
             return null;
         }

@@ -17,7 +17,7 @@ namespace EvvaTo.View
         /// <summary>
         /// Opens the hyperlink target with the shell's default handler for the URI.
         /// </summary>
-        private void NagigateUri(object sender, RequestNavigateEventArgs e)
+        private void NavigateUri(object sender, RequestNavigateEventArgs e)
         {
             Process.Start(e.Uri.ToString());
         }

@@ -153,9 +153,9 @@ namespace EvvaTo.ViewModel
                 // the first detection from running twice.
                 if (_joystixProService.ControllerInfo != null && !_controllerFound)
                 {
-                    ControllerAquired(_joystixProService.ControllerInfo);
+                    ControllerAcquired(_joystixProService.ControllerInfo);
                 }
-                _joystixProService.ControllerAcquired += ControllerAquired;
+                _joystixProService.ControllerAcquired += ControllerAcquired;
 
                 foreach (var s in utilityService.Stix)
                 {
@@ -515,7 +515,7 @@ namespace EvvaTo.ViewModel
         /// the shared SPJS-Pro folder is used. For product id 1234 the texter script is looked up
         /// at ControllerPath\1234\javascript.txt.
         /// </summary>
-        private void ControllerAquired(IControllerInfo controllerInfo)
+        private void ControllerAcquired(IControllerInfo controllerInfo)
         {
             ControllerFound = true;
 

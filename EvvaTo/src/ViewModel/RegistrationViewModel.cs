@@ -97,7 +97,7 @@ namespace EvvaTo.ViewModel
                 @"Registration complete, an email with a verification link has been sent. Please verify your account before logging in.",
                 @"Email sent");
 
-            if (registrationForm.AllowMarkeing)
+            if (registrationForm.AllowMarketing)
             {
                 using var httpClient = new HttpClient();
                 using var request =

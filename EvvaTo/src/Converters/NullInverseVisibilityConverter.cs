@@ -10,7 +10,7 @@ namespace EvvaTo.Converters
     /// <summary>
     /// Inverse of a null check: shows the element only while the bound value is null.
     /// </summary>
-    public class NullInverseVisbilityConverter : IValueConverter
+    public class NullInverseVisibilityConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
