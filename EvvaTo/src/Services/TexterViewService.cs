@@ -124,7 +124,7 @@ namespace EvvaTo.Services
             {                
                 Task.Factory.StartNew(() =>
                 {
-                    WindowsTexterButtonReleased(changedItem);
+                    WindowsTexterButtonPressed(changedItem);
                 });
             }            
         }
@@ -144,7 +144,7 @@ namespace EvvaTo.Services
         /// <summary>
         /// X toggles move mode and Y toggles scale mode; turning one on always turns the other off.
         /// </summary>
-        public void WindowsTexterButtonReleased(ControllerButtons changedItem)
+        public void WindowsTexterButtonPressed(ControllerButtons changedItem)
         {
             switch (changedItem)
             {

@@ -498,9 +498,9 @@ namespace EvvaTo.ViewModel
         }
 
 
-        private void WindowsTexterButtonReleased(ControllerButtons changedItem)
+        private void WindowsTexterButtonPressed(ControllerButtons changedItem)
         {
-            _texterViewService.WindowsTexterButtonReleased(changedItem);
+            _texterViewService.WindowsTexterButtonPressed(changedItem);
         }
 
         private void ControllerLost()
