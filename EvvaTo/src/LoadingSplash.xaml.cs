@@ -68,9 +68,9 @@ namespace EvvaTo
 
 			Globals.MainThreadDispatcher = Dispatcher;
 
-			var errorLogDirectory = Path.Combine(Globals.ProgramDataPath, Constants.ERROR_LOG_DIRECTORY);
-			errorLogDirectory = Path.Combine(errorLogDirectory, $"{DateTime.Now.ToString(Constants.DEFAULT_DATETIME_FILE_FORMAT)}.txt");
-			_Logger = new FileLogger(errorLogDirectory);
+			var errorLogPath = Path.Combine(Globals.ProgramDataPath, Constants.ERROR_LOG_DIRECTORY);
+			errorLogPath = Path.Combine(errorLogPath, $"{DateTime.Now.ToString(Constants.DEFAULT_DATETIME_FILE_FORMAT)}.txt");
+			_Logger = new FileLogger(errorLogPath);
 		}
 
 		private async void WindowLoaded(object sender, RoutedEventArgs e)

@@ -118,10 +118,10 @@ namespace EvvaTo.ViewModel
                 PlayButton =
                 new BitmapImage(new Uri(@"Images/Paused.png", UriKind.Relative));
                 PlayButtonEnabled = false;
-                var utilityService = Globals.UtilitiesContainer.Resolve<IStixProvider>();
+                var stixProvider = Globals.UtilitiesContainer.Resolve<IStixProvider>();
                 // Stix without a StikName are left out of the name list but are still added to
                 // Stix further down.
-                GameList = utilityService.Stix.Where(s => !String.IsNullOrEmpty(s.StikName)).Select(s => s.StikName).OrderBy(s => s).ToList();
+                GameList = stixProvider.Stix.Where(s => !String.IsNullOrEmpty(s.StikName)).Select(s => s.StikName).OrderBy(s => s).ToList();
 
 
                 var lastStikName = Globals.UserProperties.LastStikName;
@@ -157,7 +157,7 @@ namespace EvvaTo.ViewModel
                 }
                 _joystixProService.ControllerAcquired += ControllerAcquired;
 
-                foreach (var s in utilityService.Stix)
+                foreach (var s in stixProvider.Stix)
                 {
                     Stix.Add(s);
                 }
@@ -614,8 +614,8 @@ namespace EvvaTo.ViewModel
 
         private void ShowTexterInstructions()
         {
-            var advancedInstructions = new TexterInstructionView();
-            advancedInstructions.ShowDialog();
+            var texterInstructions = new TexterInstructionView();
+            texterInstructions.ShowDialog();
         }
 
         private void ShowControllerLayout()
@@ -659,7 +659,7 @@ namespace EvvaTo.ViewModel
             ((IDisposable)_joystixProService)?.Dispose();
         }
 
-        private void PlayNewStick(Stik stik)
+        private void PlayNewStik(Stik stik)
         {
             // A new Stik is launched first and its controls are shown afterwards, so the layout is
             // ready when the user returns to the window.
@@ -790,10 +790,10 @@ namespace EvvaTo.ViewModel
         }
         private void ResetGamePathCommand(Stik stik)
         {
-            var utilityService = Globals.UtilitiesContainer.Resolve<IStixProvider>();
+            var stixProvider = Globals.UtilitiesContainer.Resolve<IStixProvider>();
             // Passing null clears the stored game path. The next launch of this Stik then asks for
             // the path again.
-            utilityService.ChangeGamePath(stik, null);
+            stixProvider.ChangeGamePath(stik, null);
             MessageBox.Show("Saved. Game path will be reset when you select a new Stik");
             IsGamepathSet = false;
         }
@@ -870,7 +870,7 @@ namespace EvvaTo.ViewModel
         {
             get
             {
-                return _playStik ?? (_playStik = new RelayCommand<Stik>(PlayNewStick));
+                return _playStik ?? (_playStik = new RelayCommand<Stik>(PlayNewStik));
             }
         }
 
