@@ -97,7 +97,7 @@ namespace EvvaTo
 				Globals.UtilitiesContainer = new Bootstrapper().InitializeUtilitiesContainer();
 				var stixProvider = Globals.UtilitiesContainer.Resolve<IStixProvider>();
 				stixProvider.GamePathsFilePath = Path.Combine(Globals.UserDataPath, Constants.GAME_PATHS_FILENAME);
-				stixProvider.MasterStixFilePath = Path.Combine(Globals.ProgramDataPath, Constants.MASTER_FILE_FOLDER);
+				stixProvider.MasterStixFilePath = Path.Combine(Globals.ProgramDataPath, Constants.MASTER_STIX_FILE);
 				stixProvider.StikOverridePath = Path.Combine(Globals.UserDataPath, Constants.STIX_FOLDER);
 				stixProvider.LoadStix();
 
@@ -110,7 +110,7 @@ namespace EvvaTo
 
 				Globals.UserProperties = new LocalProperties();
 				var controllers = Globals.UtilitiesContainer.Resolve<IDirectorySerializerService>()
-					.GetAllFiles<ControllerInfo>(Globals.ControllerPath, Constants.CONTROLLER_FOLDER_PREFIX);
+					.GetAllFiles<ControllerInfo>(Globals.ControllerPath, Constants.CONTROLLER_FILE_SUFFIX);
 
 				var mapping = new Stik();
 				string lastStik = Globals.UserProperties.LastStikName;
@@ -207,7 +207,7 @@ namespace EvvaTo
 			try
 			{
 				UpdateInitializingMessage("Checking for Stix Updates...");
-				await new StixResourceUpdater(_WebService, Globals.UtilitiesContainer.Resolve<IStixProvider>()).Update(Path.Combine(Globals.ProgramDataPath, Constants.MASTER_FILE_FOLDER), _WebService).ConfigureAwait(false);
+				await new StixResourceUpdater(_WebService, Globals.UtilitiesContainer.Resolve<IStixProvider>()).Update(Path.Combine(Globals.ProgramDataPath, Constants.MASTER_STIX_FILE), _WebService).ConfigureAwait(false);
 				UpdateInitializingMessage("Checking for Controller Updates...");
 				var path = Path.Combine(Globals.ProgramDataPath, Constants.CONTROLLER_FOLDER);
 				if (!Directory.Exists(path))

@@ -187,7 +187,7 @@ namespace Joystix_Pro.Tests
             Assert.False(Directory.Exists(Path.Combine(_folder, CommunicationServerFixture.KnownController.ToString())));
             // As the splash loads them.
             var controllers = new DirectorySerializerService(new ProJsonSerializer())
-                .GetAllFiles<ControllerInfo>(_folder, Constants.CONTROLLER_FOLDER_PREFIX);
+                .GetAllFiles<ControllerInfo>(_folder, Constants.CONTROLLER_FILE_SUFFIX);
             Assert.Equal("Pad", controllers.Single().Name);
         }
 

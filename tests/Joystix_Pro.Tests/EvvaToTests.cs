@@ -31,7 +31,7 @@ namespace Joystix_Pro.Tests
             {
                 var provider = container.Resolve<IStixProvider>();
                 provider.StikOverridePath = Path.Combine(_folder, Constants.STIX_FOLDER);
-                provider.MasterStixFilePath = Path.Combine(_folder, Constants.MASTER_FILE_FOLDER);
+                provider.MasterStixFilePath = Path.Combine(_folder, Constants.MASTER_STIX_FILE);
                 provider.GamePathsFilePath = Path.Combine(_folder, Constants.GAME_PATHS_FILENAME);
                 provider.SaveStik(new Stik { StikName = "Racer", GameName = "Racer", ButtonMappings = new Dictionary<int, List<ControllerToButtonMapping>>() });
                 provider.LoadStix();
@@ -49,7 +49,7 @@ namespace Joystix_Pro.Tests
             // Named as the advanced view saves it.
             serializer.ConvertAndSave(saved, Path.Combine(_folder, saved.ProductId.ToString()) + @"_ControllerMapping.json");
 
-            var controllers = serializer.GetAllFiles<ControllerInfo>(_folder, Constants.CONTROLLER_FOLDER_PREFIX);
+            var controllers = serializer.GetAllFiles<ControllerInfo>(_folder, Constants.CONTROLLER_FILE_SUFFIX);
 
             Assert.Equal(0.4f, controllers.Single().LeftDeadZone);
         }

@@ -13,13 +13,13 @@ namespace EvvaTo.Helpers
         public const string STIX_FOLDER = "Stiks";
         public const string CONTROLLER_FOLDER = "Controllers";
         public const string GAME_PATHS_FILENAME = "GamePaths.json";
-        public const string MASTER_FILE_FOLDER = "master.stix";
+        public const string MASTER_STIX_FILE = "master.stix";
 
         /// <summary>
         /// The ending of the controller mapping files, "&lt;product id&gt;_ControllerMapping.json",
         /// as the advanced view saves them.
         /// </summary>
-        public const string CONTROLLER_FOLDER_PREFIX = "_ControllerMapping.json";
+        public const string CONTROLLER_FILE_SUFFIX = "_ControllerMapping.json";
         public const string METRICS_FILE = "Metrics.json";
         public const string TOKEN_FILE_NAME = "Token.txt";
     }
