@@ -36,12 +36,12 @@ namespace Stix_Studio
             Globals.StikPath = Path.Combine(Globals.ProgramDataPath, "Stiks");
             Globals.ControllerPath = Path.Combine(Globals.ProgramDataPath, "Controllers");
 
-		    var logDirectory = Path.Combine(Globals.ProgramDataPath, "Logs");
+		    var logPath = Path.Combine(Globals.ProgramDataPath, "Logs");
 		    // Log files are named per local calendar day, e.g. StixStudio2024-01-05.txt, so every
 		    // run on the same day shares one file under Logs.
-		    logDirectory = Path.Combine(logDirectory, $"StixStudio{DateTime.Now.ToString("yyyy-MM-dd")}.txt");
+		    logPath = Path.Combine(logPath, $"StixStudio{DateTime.Now.ToString("yyyy-MM-dd")}.txt");
 
-		    _Logger = new FileLogger(logDirectory);
+		    _Logger = new FileLogger(logPath);
 		    Globals.MainThreadDispatcher = Dispatcher;
 
             _WebService = new FullVersionWebService();
@@ -111,8 +111,8 @@ namespace Stix_Studio
 
 	    private void FixOldStix()
 	    {
-	        var oldStickDir = Path.Combine(Globals.ApplicationPath, "Stiks");
-            if (!Directory.Exists(oldStickDir))
+	        var oldStikDir = Path.Combine(Globals.ApplicationPath, "Stiks");
+            if (!Directory.Exists(oldStikDir))
             {
                 return;
             }
@@ -122,7 +122,7 @@ namespace Stix_Studio
 
             // Only files with the .joystik extension in the old folder next to the executable are
             // converted.
-            var stixFiles = Directory.GetFiles(oldStickDir, "*.joystik");
+            var stixFiles = Directory.GetFiles(oldStikDir, "*.joystik");
             if (stixFiles.Count() <= 0)
             {
                 return;

@@ -24,9 +24,9 @@ namespace Stix_Studio.Services
             // Makes sure the folder exists so reading an empty folder yields an empty list rather
             // than an exception.
             if (!Directory.Exists(Globals.StikPath)) Directory.CreateDirectory(Globals.StikPath);
-            var protoSerializer = new ProJsonSerializer();
-            var stikHelper = new StikHelper(Globals.StikPath, protoSerializer);
-            var directorySerializer = new DirectorySerializerService(protoSerializer);
+            var jsonSerializer = new ProJsonSerializer();
+            var stikHelper = new StikHelper(Globals.StikPath, jsonSerializer);
+            var directorySerializer = new DirectorySerializerService(jsonSerializer);
             var paths = stikHelper.GetStixFullPath();
 
             foreach (var path in paths.ToList())

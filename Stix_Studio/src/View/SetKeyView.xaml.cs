@@ -140,7 +140,7 @@ namespace Stix_Studio.View
             }
 
             // Done once no recorded key is still held, which includes the empty case.
-            _Done = (from letter in _Keys.Values where letter select letter).All(v => !v);
+            _Done = (from isHeld in _Keys.Values where isHeld select isHeld).All(v => !v);
             if (!_Done)
             {
                 return;

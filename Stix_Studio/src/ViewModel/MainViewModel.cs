@@ -176,22 +176,22 @@ namespace Stix_Studio.ViewModel
                 return;
             }
 
-            var stix = new Stik();
+            var stik = new Stik();
             if (_Copy)
             {
                 // Round-tripping through JSON gives an independent copy, so editing it leaves the
                 // source profile untouched.
                 var json = jsonSerializer.Serialize(_stix.FirstOrDefault(x => x.GameName == SelectedStik));
-                stix     = jsonSerializer.Deserialize<Stik>(json);               //deep copy
+                stik     = jsonSerializer.Deserialize<Stik>(json);               //deep copy
             }
             else
             {
                 //Bare bones configuration
-                stix.ButtonMappings = new Dictionary<int, List<ControllerToButtonMapping>> { { 0, new List<ControllerToButtonMapping>() } };
+                stik.ButtonMappings = new Dictionary<int, List<ControllerToButtonMapping>> { { 0, new List<ControllerToButtonMapping>() } };
                 // A new profile starts with one empty mapping group under key 0 and a single
                 // texter action named "Type".
-                stix.ActionList = new Dictionary<string, KeyItem> { { "Type,True", new KeyItem { Texter = true } } };
-                stix.WindowsTexter = true;
+                stik.ActionList = new Dictionary<string, KeyItem> { { "Type,True", new KeyItem { Texter = true } } };
+                stik.WindowsTexter = true;
             }
             if (NewStikName.IndexOfAny(Path.GetInvalidFileNameChars()) > -1)
             {
@@ -200,11 +200,11 @@ namespace Stix_Studio.ViewModel
                 // "Foo/Bar" becomes "Foo Bar".
                 NewStikName = Path.GetInvalidFileNameChars().Aggregate(NewStikName, (current, badChar) => current.Replace(badChar, ' '));
             }
-            stix.GameName = NewStikName;
-            stix.StikName = NewStikName;
+            stik.GameName = NewStikName;
+            stik.StikName = NewStikName;
             // The image path is cleared so a copy does not keep the source profile's picture.
-            stix.GameImagePath = null;
-            filePath = Path.Combine(Globals.StikPath, stix.StikName + ".stik");
+            stik.GameImagePath = null;
+            filePath = Path.Combine(Globals.StikPath, stik.StikName + ".stik");
             if (File.Exists(filePath))
             {
                 // Only an explicit Yes goes on to overwrite. No and Cancel both abort without
@@ -213,7 +213,7 @@ namespace Stix_Studio.ViewModel
                     return;
             }
 
-            Globals.UtilitiesContainer.Resolve<IStixProvider>().SaveStik(stix);
+            Globals.UtilitiesContainer.Resolve<IStixProvider>().SaveStik(stik);
 
             if (string.IsNullOrEmpty(filePath))
             {
@@ -224,7 +224,7 @@ namespace Stix_Studio.ViewModel
             ViewModelLocator viewModels         = new ViewModelLocator();
             // The editor is opened through a new locator instance, and the new profile is handed
             // to it before the dialog is shown.
-            viewModels.StikEditor.SetStik(stix);
+            viewModels.StikEditor.SetStik(stik);
             ShowNewStikSection            = Visibility.Hidden;
             var stikEditor       = new StikEditorView();
             stikEditor.ShowDialog();
