@@ -49,7 +49,7 @@ namespace Stix_Studio.Class
                 // not raised as a change notification.
                 _KeyItem = value;
                 Keys = StixHelper.GetDescriptionWithModifiers(value);
-                // RESERVED0 means no real key, so the label comes from the wheel direction, then
+                // None means no real key, so the label comes from the wheel direction, then
                 // the mode change, then the Texter flag, checked in that order.
                 if (value.Key == VirtualKeyCode.None) {
                     if (_KeyItem.MouseWheelMove != null)
