@@ -167,7 +167,6 @@ namespace Stix_Studio.ViewModel
         {
             string            filePath     = string.Empty;
             var jsonSerializer             = new ProJsonSerializer();
-            var serializerService          = new DirectorySerializerService(jsonSerializer);
             // Names must be non-empty and must not match a loaded GameName. The check runs before
             // invalid characters are replaced, so "a/b" passes even when "a b" exists.
             if (string.IsNullOrEmpty(NewStikName) || _stix.FirstOrDefault(x => x.GameName == NewStikName)!= null)

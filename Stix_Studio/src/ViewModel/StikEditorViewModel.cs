@@ -275,8 +275,7 @@ namespace Stix_Studio.ViewModel
             get { return _Stik.TimeToLong; }
             set
             {
-                int val = value;
-                _Stik.TimeToLong = val;
+                _Stik.TimeToLong = value;
                 _Changed = true;
                 RaisePropertyChanged("TimeToLong");
             }
