@@ -205,11 +205,11 @@ namespace Stix_Studio.View
             CapturedKeyItem = new KeyItem();
             if (e.Delta > 0)
             {
-                (CapturedKeyItem).MouseWheelMove = Joystix_Pro.Enums.MouseWheel.Up;
+                CapturedKeyItem.MouseWheelMove = Joystix_Pro.Enums.MouseWheel.Up;
             }
             else
             {
-                (CapturedKeyItem).MouseWheelMove = Joystix_Pro.Enums.MouseWheel.Down;
+                CapturedKeyItem.MouseWheelMove = Joystix_Pro.Enums.MouseWheel.Down;
             }
 
             OnOnKeysCaptured();

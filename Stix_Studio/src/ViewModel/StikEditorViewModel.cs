@@ -239,7 +239,7 @@ namespace Stix_Studio.ViewModel
                         // gaps.
                         for (int i = 0; i < _Stik.ButtonMappings.Count; i++)
                         {
-                            foreach (ControllerToButtonMapping bm in _Stik.ButtonMappings[i].Where( (b) => b.HasLongButton()).Select((map) =>  _Stik.ButtonMappings[i].First((b) => b == map)))
+                            foreach (ControllerToButtonMapping bm in _Stik.ButtonMappings[i].Where( (b) => b.HasLongButton()))
                             {
                                 RemoveLong(bm);
                             }
