@@ -618,8 +618,7 @@ namespace Stix_Studio.ViewModel
                                 mapping.ModeChange = vm.FriendlyKeyItem.KeyItem.Mode;
                             }
 
-                            var longButtonMappingList = _Stik.ButtonMappings[i];
-                            foreach (var longmapping in longButtonMappingList.Where((bm) => bm.LongActionName == GridSelectedValue.Key))
+                            foreach (var longmapping in buttonMappingList.Where((bm) => bm.LongActionName == GridSelectedValue.Key))
                             {
                                 longmapping.LongActionName = vm.ActionName;
                                 longmapping.LongToggle = vm.Toggle;
